@@ -73,7 +73,7 @@ namespace TaldeTo
             postexception   = "";
         }
 
-        internal HttpPostReply(string url, string postBody, Http.IResponse httpResponse, bool keepLineFeeds)
+        internal HttpPostReply(string url, string postBody, Http.IResponse httpResponse, bool keepLineFeeds = false)
         {
             // A non-success status takes the error path, so the XML is never parsed from an error
             // body.

@@ -760,7 +760,7 @@ namespace TaldeTo
             return (string.IsNullOrWhiteSpace(s) || !int.TryParse(s, out i)) ? dflt : i;
         }
 
-        public static bool safe_str_to_bool(string s, bool dflt)
+        public static bool safe_str_to_bool(string s, bool dflt = false)
         {
             // Null, empty and whitespace-only input give dflt without throwing.
             if (s == null)
