@@ -19,7 +19,7 @@ namespace TaldeTo
         protected List<string> AllowedKeyFactory()
         {
             List<string> keys = new List<string>();
-            if (Load(true)) return keys;
+            if (Load(true)) return AllowedKeys;
             //if no file, use default values..and save the file
             Default_Keys(true, keys);
             // Saving the defaults lets a later Load(true) find stored settings, so the defaults
@@ -31,7 +31,7 @@ namespace TaldeTo
         protected List<string> ForbiddenKeyFactory()
         {
             List<string> keys = new List<string>();
-            if (Load(false)) return keys;
+            if (Load(false)) return ForbiddenKeys;
             //if no file, use default values..and save the file
             Default_Keys(false, keys);
             // The saved forbidden list is empty, because Default_Keys adds nothing when allowed is

@@ -53,7 +53,7 @@ namespace TaldeTo
         static public string FieldList_FileName()
         {
             return Path.GetDirectoryName(Path.GetFullPath(Assembly.GetExecutingAssembly().Location))
-                   + "\\FieldDefinitions.cfg";
+                   + Path.DirectorySeparatorChar + "FieldDefinitions.cfg";
         }
 
 
