@@ -62,7 +62,9 @@ namespace Gateway
                     string v = eq < 0 ? "" : HttpUtility.UrlDecode(pair.Substring(eq + 1));
                     if (!r.Fields.ContainsKey(k)) r.Fields[k] = v;
                 }
-            if (r["XMLData"] != "") r.AddXml(r["XMLData"]);
+            // XML carried in a form field (XMLData, searchxml) adds its leaf tags too.
+            foreach (var v in new List<string>(r.Fields.Values))
+                if (v.TrimStart().StartsWith("<")) r.AddXml(v);
             return r;
         }
 
@@ -78,6 +80,7 @@ namespace Gateway
     public class Reply
     {
         public int Status = 200;
+        public string Reason;
         public string ContentType = "text/xml; charset=utf-8";
         public byte[] Bytes = new byte[0];
 
@@ -124,6 +127,64 @@ namespace Gateway
             { "/soft/getconveniencefee.asp", GetConvenienceFee },
             { "/soft/getbincount.asp", GetBINCount },
             { "/soft/gethealthcard.asp", GetHealthCard },
+            // reports (TaldeTo Reports)
+            { "/wswebservices/reports.asmx/GetBatchHistory2", GetBatchHistory },
+            { "/wswebservices/reports.asmx/GetSettledBatchHistory", GetSettledBatchHistory },
+            { "/wswebservices/reports.asmx/GetDailySummary", GetDailySummary },
+            { "/wswebservices/reports.asmx/GetBatchSummary2", GetBatchSummary },
+            { "/wswebservices/reports.asmx/SearchTransactions6", SearchTransactions },
+            { "/wswebservices/reports.asmx/GetCustomerTransactions", GetCustomerTransactions },
+            { "/wswebservices/reports.asmx/GetExpirationDate", GetExpirationDate },
+            { "/wswebservices/reports.asmx/GetTransactionDetails4", GetTransactionDetails },
+            { "/wswebservices/reports.asmx/GetOpenAuths2", GetOpenAuths },
+            { "/wswebservices/reports.asmx/GetClosedBatchTransactions2", GetClosedBatchTransactions },
+            { "/wswebservices/reports.asmx/GetOpenBatch2", GetOpenBatch },
+            { "/wswebservices/reports.asmx/GetClerkSummary", GetClerkSummary },
+            { "/wswebservices/reports.asmx/GetClerkSummaryDetails", GetClerkSummaryDetails },
+            // images and receipts (TaldeTo Images)
+            { "/wswebservices/images.asmx/UploadCheck", Upload("check") },
+            { "/wswebservices/images.asmx/UploadReceipt", Upload("receipt") },
+            { "/wswebservices/images.asmx/UploadSignature", Upload("signature") },
+            { "/wswebservices/images.asmx/DownloadCheck", Download("check") },
+            { "/wswebservices/images.asmx/DownloadReceipt", Download("receipt") },
+            { "/wswebservices/images.asmx/DownloadSignature", Download("signature") },
+            { "/wswebservices/GetSignatureImage.ashx", GetSignatureImage },
+            { "/wswebservices/getreceipt.asp", GetReceipt },
+            { "/wswebservices/GetEMVReceiptData.asp", GetEMVReceiptData },
+            { "/wswebservices/GetReceiptImage.ashx", GetReceiptImage },
+            { "/wswebservices/getsessionreceipt.asp", GetSessionReceipt },
+            { "/wswebservices/sendreceipt.asp", SendReceipt },
+            { "/wswebservices/sendsessionreceipt.asp", SendSessionReceipt },
+            { "/wswebservices/GetQRCode.ashx", GetQRCode },
+            // payment sessions (TaldeTo Sessions)
+            { "/soft/createsession.asp", CreateSession },
+            { "/soft/createsessionreceipt.asp", CreateSessionReceipt },
+            { "/soft/checksession.asp", CheckSession },
+            { "/soft/sendsession.asp", SendSession },
+            { "/coreprewebservices/Sessions/SendSession", SendSession },
+            { "/soft/cancelsession.asp", CancelSession },
+            { "/soft/destroysession.asp", DestroySession },
+            { "/soft/spawnsession.asp", SpawnSession },
+            { "/wswebservices/sessions.asmx/SearchSessions", SearchSessions },
+            { "/wswebservices/sessions.asmx/GetSessionFields", GetSessionFields },
+            { "/wswebservices/sessions.asmx/GetSessionFormsList", GetSessionFormsList },
+            { "/wswebservices/sessions.asmx/GetFormFieldDefinitions", GetFormFieldDefinitions },
+            { "/wswebservices/sessions.asmx/GetSessionFormFieldStateList", GetSessionFormFieldStateList },
+            { "/wswebservices/sessions.asmx/GetSessionFormFieldCountryList", GetSessionFormFieldCountryList },
+            { "/wswebservices/sessions.asmx/SetSessionTemplateFlag", SetSessionTemplateFlag },
+            // crypto payments (TaldeTo Crypto)
+            { "/wswebservices/ProcessCryptoTransaction.asp", ProcessCryptoTransaction },
+            { "/soft/GetCryptoTransaction.asp", GetCryptoTransaction },
+            { "/soft/GetCryptoTransactionHTML.asp", CryptoHtml },
+            { "/soft/GetCryptoHTMLPage.asp", CryptoHtml },
+            { "/soft/GetCryptoTransactionStatus.asp", GetCryptoTransactionStatus },
+            { "/wswebservices/SendCryptoWallet.asp", SendCryptoWallet },
+            { "/soft/GetCryptoCurrencies.asp", GetCryptoCurrencies },
+            // extra data and batch close settings (TaldeTo Extra, Admin)
+            { "/wswebservices/getextra.asp", GetExtra },
+            { "/wswebservices/setextra.asp", SetExtra },
+            { "/wswebservices/GetBatchCloseSettings.asp", GetBatchCloseSettings },
+            { "/wswebservices/SetBatchCloseSettings.asp", SetBatchCloseSettings },
         };
     }
 
@@ -164,6 +225,7 @@ namespace Gateway
             else
                 reply = new Reply { Status = 404, ContentType = "text/plain", Bytes = Encoding.UTF8.GetBytes("Not Found") };
             ctx.Response.StatusCode = reply.Status;
+            if (reply.Reason != null) ctx.Response.StatusDescription = reply.Reason;
             ctx.Response.ContentType = reply.ContentType;
             ctx.Response.ContentLength64 = reply.Bytes.Length;
             ctx.Response.OutputStream.Write(reply.Bytes, 0, reply.Bytes.Length);

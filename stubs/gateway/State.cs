@@ -49,6 +49,7 @@ namespace Gateway
         public static Dictionary<string, Record> Users = new Dictionary<string, Record>(StringComparer.OrdinalIgnoreCase);
         public static Dictionary<string, Record> Sites = new Dictionary<string, Record>();
         public static Dictionary<string, Record> Clients = new Dictionary<string, Record>();
+        public static Dictionary<string, Record> Forms = new Dictionary<string, Record>();
         public static List<Transaction> Transactions = new List<Transaction>();
         public static List<Batch> Batches = new List<Batch>();
         public static Dictionary<string, string> TwoFactorCodes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -69,7 +70,7 @@ namespace Gateway
                 {
                     var parts = line.Trim('[', ']').Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
                     current = new Record { Id = parts[1].Trim() };
-                    var table = parts[0] == "user" ? Users : parts[0] == "site" ? Sites : Clients;
+                    var table = parts[0] == "user" ? Users : parts[0] == "site" ? Sites : parts[0] == "form" ? Forms : Clients;
                     table[current.Id] = current;
                     continue;
                 }
