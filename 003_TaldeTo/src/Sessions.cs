@@ -2030,7 +2030,7 @@ namespace TaldeTo
 
 				try
 				{
-					foreach (var s in Utility.GetXmlTagValues(xml, "State"))
+					foreach (var s in Utility.XMLExtractMulti(xml, "State", true))
 						states.Add(new FormState(s));
 				}
 				catch { }
