@@ -12,11 +12,8 @@ using System.Xml;
 using System.Threading;
 using System.Xml.Serialization;
 
-using FingerPrint;
-using Spine;
+using FingerprintLib;
 using TaldeTo;
-using SharedControls;
-using SharedCode;
 
 
 namespace LorviRen

@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace LorviRen.Tests
+{
+    // L1: the program's start. Needs a display (xvfb-run).
+    public class MainFormTests
+    {
+        /// <summary>
+        /// Runs body on a thread of its own, so WinForms gets its own synchronization context (the
+        /// screens are built by a BackgroundWorker that reports back to it), with the settings in a
+        /// new, empty application data folder.
+        /// </summary>
+        internal static void RunOnUiThread(Action body)
+        {
+            string config = Path.Combine(Path.GetTempPath(), "lorviren-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+            Exception error = null;
+            var thread = new Thread(() =>
+            {
+                try { body(); }
+                catch (Exception ex) { error = ex; }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (error != null)
+            {
+                throw new Exception("On the UI thread: " + error.Message, error);
+            }
+        }
+
+        internal static void PumpUntil(Func<bool> done, int seconds = 20)
+        {
+            DateTime until = DateTime.Now.AddSeconds(seconds);
+            while (!done() && DateTime.Now < until)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        [Fact]
+        public void Started_as_Program_does_the_main_window_opens_on_the_login_screen()
+        {
+            RunOnUiThread(() =>
+            {
+                using (var main = new frmMain(new string[0]))
+                {
+                    main.Show();
+                    PumpUntil(() => main.Global.Current_Embedded_Form_Name == "FRMLOGIN");
+
+                    Assert.Equal("FRMLOGIN", main.Global.Current_Embedded_Form_Name);
+                    var login = Assert.IsType<frmLogin>(Assert.Single(main.pnlWorkspace.Controls.Cast<Control>()));
+                    Assert.Same(main.Global.Instantiated_Forms["FRMLOGIN"], login);
+                    Assert.True(login.txtUsername.Visible && login.txtPassword.Visible && login.chkRemember.Visible);
+                    Assert.False(main.pnlMenu.Visible);
+
+                    Assert.Equal("LorviRen", main.lblProgramTitle.Text);
+                    Assert.NotNull(main.Icon);
+                    main.Close();
+                }
+            });
+        }
+    }
+}
