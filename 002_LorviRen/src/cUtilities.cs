@@ -16,6 +16,9 @@ namespace LorviRen
         private const string LogFileName = "LorviRen.log";
         private const string UsersFolderName = "Users";
 
+        // UTF-8 without a byte order mark, so the files start with their first tag or line.
+        private static readonly Encoding FileEncoding = new UTF8Encoding(false);
+
         // The remembered username is encrypted with this program's own key, derived from these.
         private const string CryptPhrase = "LorviRen remembered username";
         private static readonly byte[] CryptSalt = Encoding.UTF8.GetBytes("LorviRen.Settings");
@@ -68,7 +71,7 @@ namespace LorviRen
             try
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(path));
-                File.WriteAllText(path, cConfiguration.ToXML(), Encoding.UTF8);
+                File.WriteAllText(path, cConfiguration.ToXML(), FileEncoding);
             }
             catch (Exception ex)
             {
@@ -122,7 +125,7 @@ namespace LorviRen
             try
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(path));
-                File.WriteAllText(path, ucfg.ToXML(), Encoding.UTF8);
+                File.WriteAllText(path, ucfg.ToXML(), FileEncoding);
             }
             catch (Exception ex)
             {
@@ -140,7 +143,7 @@ namespace LorviRen
             try
             {
                 Directory.CreateDirectory(SettingsFolder);
-                File.AppendAllText(Path.Combine(SettingsFolder, LogFileName), line + Environment.NewLine, Encoding.UTF8);
+                File.AppendAllText(Path.Combine(SettingsFolder, LogFileName), line + Environment.NewLine, FileEncoding);
             }
             catch
             {
