@@ -878,14 +878,14 @@ namespace LorviRen
         /// <summary>
         /// The .REQ file is renamed to .HLD before any work starts, so the next timer tick does not
         /// pick up the same request again. An old .HLD file is removed first because File.Move
-        /// throws when the target exists. The path is upper-cased before the extension is replaced,
-        /// so ".req" is matched too.
+        /// throws when the target exists. The file name (not its folder) is upper-cased before the
+        /// extension is replaced, so ".req" is matched too.
         /// </summary>
         private void ProcessFile(string filename)
         {
             string hldfilename = "";
             string searchext = ".REQ";
-            hldfilename = filename.ToUpper().Replace(searchext, ".HLD");
+            hldfilename = Path.Combine(Path.GetDirectoryName(filename), Path.GetFileName(filename).ToUpper().Replace(searchext, ".HLD"));
             try
             {
                 DeleteFile(hldfilename);
@@ -1078,14 +1078,14 @@ namespace LorviRen
             string outfile;
             // The answer is first written to a .ZZZ file and renamed to .ANS only when complete,
             // so a reader polling for .ANS never sees a partial file.
-            outfile = sFile.ToUpper().Replace(".HLD", ".ANS");
+            outfile = Path.Combine(Path.GetDirectoryName(sFile), Path.GetFileName(sFile).ToUpper().Replace(".HLD", ".ANS"));
             if (outfile.ToUpper().IndexOf(".ANS") < 0)
             {
                 outfile = outfile + ".ANS";
             }
 
             string outfilezzz;
-            outfilezzz = outfile.ToUpper().Replace(".ANS", ".ZZZ");
+            outfilezzz = Path.Combine(Path.GetDirectoryName(outfile), Path.GetFileName(outfile).ToUpper().Replace(".ANS", ".ZZZ"));
             StreamWriter results_file = new StreamWriter(outfilezzz);
             results_file.AutoFlush = true;
             results_file.WriteLine(soutxmlwrap);
@@ -1280,8 +1280,8 @@ namespace LorviRen
             report_declined = "";
             report_batch = "";
             // The report takes the request name with .RPT in place of .REQ, or gets .RPT appended.
-            // A name that is not upper-case keeps its path upper-cased.
-            ReportFile = Filename.ToUpper().Replace(".REQ", ".RPT");
+            // The name is upper-cased; its folder is kept as it is.
+            ReportFile = Path.Combine(Path.GetDirectoryName(Filename), Path.GetFileName(Filename).ToUpper().Replace(".REQ", ".RPT"));
             if (ReportFile.ToUpper().IndexOf(".RPT") < 0)
             {
                 ReportFile = ReportFile + ".RPT";
@@ -1306,13 +1306,13 @@ namespace LorviRen
                     file_testreport.WriteLine("** Run Log for Each Transaction **");
                 }
             }
-            outfile = Filename.ToUpper().Replace(".REQ", ".ANS");
+            outfile = Path.Combine(Path.GetDirectoryName(Filename), Path.GetFileName(Filename).ToUpper().Replace(".REQ", ".ANS"));
             if (outfile.ToUpper().IndexOf(".ANS") < 0)
             {
                 outfile = outfile + ".ANS";
             }
 
-            outfilezzz = outfile.ToUpper().Replace(".ANS", ".ZZZ");
+            outfilezzz = Path.Combine(Path.GetDirectoryName(outfile), Path.GetFileName(outfile).ToUpper().Replace(".ANS", ".ZZZ"));
             // Output format "" writes no answer file, and any older .ANS file for this request is
             // removed so a stale answer is not mistaken for this run.
             if (outputformat != "")
@@ -1533,6 +1533,7 @@ namespace LorviRen
                     avs_address = "";
                     cvv2 = "";
                     siteid_unsupported = false;
+                    x = "";
                     // The extended format reads up to 32 columns by position into taldeto_b. Every
                     // field is cleared first so an empty column never keeps a value from the
                     // previous line.
@@ -1792,7 +1793,7 @@ namespace LorviRen
                         }
                         else
                         {
-                            for (fr = 0; fr < (garrofen.siteid_list.Count - 1); fr++)
+                            for (fr = 0; fr < garrofen.siteid_list.Count; fr++)
                             {
                                 if (taldeto_b.SiteID == garrofen.siteid_list[fr])
                                 {
@@ -1966,7 +1967,7 @@ namespace LorviRen
                             }
                             else if (temptok != "")
                             {
-                                for (int fr = 0; fr < garrofen.siteid_list.Count - 1; fr++)
+                                for (int fr = 0; fr < garrofen.siteid_list.Count; fr++)
                                 {
                                     if (temptok == garrofen.siteid_list[fr])
                                     {
@@ -2242,7 +2243,7 @@ namespace LorviRen
                             n4 = x.ToLower().IndexOf("</datablock>");
                             if (n4 > -1)
                             {
-                                x = garrofen.VB6Mid(x, n3, n4 - n3);
+                                x = garrofen.VB6Mid(x, n3 + 1, n4 - n3);
                                 if (string.Compare(garrofen.VB6Right(x, 1), " ") < 0)
                                 {
                                     x = garrofen.VB6Left(x, x.Length - 1);
