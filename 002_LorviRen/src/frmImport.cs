@@ -1066,7 +1066,7 @@ namespace LorviRen
             doc.XmlResolver = null;
             try
             {
-                doc.Load(path + "\\" + file);
+                doc.Load(sFile);
             }
             catch (Exception ex)
             {
