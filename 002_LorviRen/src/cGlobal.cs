@@ -482,9 +482,7 @@ namespace LorviRen
                             string newPW = fcp.NewPasswordText;
 
                             cConfiguration.TaldeTo_Gateway_Password = newPW;
-                            // The new password is kept in the configuration; garrofen still
-                            // holds the old one set above.
-                            password = newPW;
+                            garrofen.Password = password = newPW;
                             FlatDialog.Announcement("Password successfully changed for user: " + username + "\r\n\r\nPlease update any Point-of-Software systems that contain this username/password" );
                         }
                         else if (result == DialogResult.Ignore && fcp.Outcome == frmChangePassword.CloseReasonEx.Skip)

@@ -133,7 +133,7 @@ namespace LorviRen
             lbl.Text = text;
             lbl.TextAlign = ContentAlignment.MiddleLeft;
             control.Location = new Point(155, row_top);
-            if (control.Width < 100)
+            if (control.Width < 200)
             {
                 control.Width = 320;
             }

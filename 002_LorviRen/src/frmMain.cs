@@ -666,7 +666,7 @@ namespace LorviRen
 
                 if (result == DialogResult.OK && changePassRcp.Outcome == frmChangePassword.CloseReasonEx.Ok)
                 {
-                    cConfiguration.TaldeTo_Gateway_Password = changePassRcp.NewPasswordText;
+                    garrofen.Password = cConfiguration.TaldeTo_Gateway_Password = changePassRcp.NewPasswordText;
                     FlatDialog.Announcement("Password successfully changed for user: " + cConfiguration.TaldeTo_Gateway_Username + "\r\n\r\nPlease update any Point-of-Software systems that contain this username/password");
                 }
 
