@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -10,24 +11,39 @@ namespace LorviRen.Tests
     // L1: the program's start. Needs a display (xvfb-run).
     public class MainFormTests
     {
+        private static readonly BlockingCollection<Action> ui_queue = new BlockingCollection<Action>();
+        private static Thread ui_thread;
+
         /// <summary>
-        /// Runs body on a thread of its own, so WinForms gets its own synchronization context (the
-        /// screens are built by a BackgroundWorker that reports back to it), with the settings in a
-        /// new, empty application data folder.
+        /// Runs body on the one UI thread that every test shares (mono's WinForms posts the
+        /// completion of the BackgroundWorker that builds the screens to the thread that first made
+        /// its synchronization context, so a second UI thread would never see its screens), with
+        /// the settings in a new, empty application data folder.
         /// </summary>
         internal static void RunOnUiThread(Action body)
         {
             string config = Path.Combine(Path.GetTempPath(), "lorviren-tests-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
             Exception error = null;
-            var thread = new Thread(() =>
+            lock (ui_queue)
             {
-                try { body(); }
-                catch (Exception ex) { error = ex; }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
+                if (ui_thread == null)
+                {
+                    ui_thread = new Thread(() => { foreach (Action a in ui_queue.GetConsumingEnumerable()) a(); }) { IsBackground = true };
+                    ui_thread.SetApartmentState(ApartmentState.STA);
+                    ui_thread.Start();
+                }
+            }
+            using (var done = new ManualResetEventSlim())
+            {
+                ui_queue.Add(() =>
+                {
+                    Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+                    try { body(); }
+                    catch (Exception ex) { error = ex; }
+                    finally { done.Set(); }
+                });
+                done.Wait();
+            }
             if (error != null)
             {
                 throw new Exception("On the UI thread: " + error.Message, error);
