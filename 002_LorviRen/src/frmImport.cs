@@ -1532,6 +1532,9 @@ namespace LorviRen
                     zip = "";
                     avs_address = "";
                     cvv2 = "";
+                    expmonth = "";
+                    expyear = "";
+                    trackdata = "";
                     siteid_unsupported = false;
                     x = "";
                     // The extended format reads up to 32 columns by position into taldeto_b. Every
@@ -2263,11 +2266,11 @@ namespace LorviRen
                         }
                         else if (outputformat == "S")
                         {
-                            file_results.WriteLine(data[n1] + ",\"" + (0).ToString() + "\",\"" + approved + "\",\"", "\"", "\"", "\"\"");
+                            file_results.WriteLine(data[n1] + ",\"" + (0).ToString() + "\",\"" + approved + "\",\"\",\"\",\"\",\"\"");
                         }
                         else if (outputformat == "SL")
                         {
-                            file_results.WriteLine(data[n1] + ",\"" + (0).ToString() + "\",\"" + approved + "\",\"", "\"", "\"", "\"", "\"" + cdate + "\",\"" + ctime + "\"");
+                            file_results.WriteLine(data[n1] + ",\"" + (0).ToString() + "\",\"" + approved + "\",\"\",\"\",\"\",\"\",\"" + cdate + "\",\"" + ctime + "\"");
                         }
 
                         // The batch line shows approved sales minus approved refunds since the
@@ -2290,28 +2293,8 @@ namespace LorviRen
                 }
                 else
                 {
-                    // This branch handles rows whose site id was not supported, despite the
-                    // message text. An answer line is still written to keep lines aligned.
-                    if (autoscan == "0")
-                    {
-                        MessageBox.Show("Unsupported transaction type:" + transcode);
-                    }
-                    if (outputformat == "Y" || outputformat == "B")
-                    {
-                        file_results.WriteLine("\"N\"");
-                    }
-                    else if (outputformat == "L")
-                    {
-                        file_results.WriteLine("\"" + cdate + "\",\"" + ctime + "\",\"N\"");
-                    }
-                    else if (outputformat == "S")
-                    {
-                        file_results.WriteLine(data[n1] + ",\"" + (0).ToString() + "\",\"N\",\"\",\"Unsupported transaction type:" + transcode + "\",\"", "\"\"");
-                    }
-                    else if (outputformat == "SL")
-                    {
-                        file_results.WriteLine(data[n1] + ",\"" + (0).ToString() + "\",\"N\",\"\",\"Unsupported transaction type:" + transcode + "\",\"\",\"\",\"" + cdate + "\",\"" + ctime + "\"");
-                    }
+                    // This branch handles rows whose site id was not supported. Their one answer
+                    // line was written where the site was found missing.
                     if (errmsgs != "") { errmsgs = errmsgs + "\r\n"; }
                     errmsgs = errmsgs + "Unsupported transaction, line " + (n1 + 1).ToString() + ", type:" + transcode;
                     if (mode > 0)

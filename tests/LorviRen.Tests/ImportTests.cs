@@ -107,13 +107,20 @@ namespace LorviRen.Tests
             Scan("4", "S1", Lines(
                 "C1,alice,S001,4111111111111111,1230,21.00,12345,,,123",
                 "C1,alice,S002,4111111111111111,1230,6.00,,,,12",
-                "C1,~2999,S003,4111111111111111,1230,4.00"), "S1.HLD.ANS", (dir, import) =>
+                "C1,alice,S005,4111111111111111,,2.00",
+                "C1,~2999,S003,4111111111111111,1230,4.00",
+                "BT"), "S1.HLD.ANS", (dir, import) =>
             {
+                // One answer line per request line: the unknown site is answered once, and a sale
+                // without an expiry is not sent with the line before's.
                 string[] ans = File.ReadAllLines(Path.Combine(dir, "S1.HLD.ANS"));
+                Assert.Equal(5, ans.Length);
                 Assert.Matches("^C1,alice,S001,4111111111111111,1230,21.00,12345,,,123,\"\\d+\",\"Y\",\"\\d{6}\",\"\",\"Z\",\"M\"$", ans[0]);
                 Assert.Matches("^C1,alice,S002,4111111111111111,1230,6.00,,,,12,\"\\d+\",\"N\",\"\",\"CVV2_MISMATCH\",\"N\",\"N\"$", ans[1]);
-                Assert.Equal("C1,~2999,S003,4111111111111111,1230,4.00,\"0\",\"N\",\"\",\"SITE_NOT_FOUND:2999\",\" \",\" \"", ans[2]);
-                Assert.Contains("Unsupported siteid, line 3, siteid:2999", File.ReadAllText(Path.Combine(dir, "S1.HLD.RPT")));
+                Assert.Matches("^C1,alice,S005,4111111111111111,,2.00,\"\\d+\",\"N\",\"\",\"INVALID_EXPDATE\",", ans[2]);
+                Assert.Equal("C1,~2999,S003,4111111111111111,1230,4.00,\"0\",\"N\",\"\",\"SITE_NOT_FOUND:2999\",\" \",\" \"", ans[3]);
+                Assert.Equal("BT,\"0\",\"Y\",\"\",\"\",\"\",\"\"", ans[4]);
+                Assert.Contains("Unsupported siteid, line 4, siteid:2999", File.ReadAllText(Path.Combine(dir, "S1.HLD.RPT")));
 
                 import.btnStopScan.PerformClick();
                 Assert.True(import.btnProcessBatch.Visible);
