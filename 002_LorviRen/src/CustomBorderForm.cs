@@ -330,7 +330,7 @@ namespace LorviRen
             if (!args.Handled && e.Button == MouseButtons.Left && Sizable && SizingCursor(args.HitTest) != Cursors.Default)
             {
                 _sizing_hit = args.HitTest;
-                _sizing_start = Cursor.Position;
+                _sizing_start = PointToScreen(e.Location);
                 _sizing_bounds = Bounds;
                 Capture = true;
             }

@@ -11,7 +11,7 @@ namespace LorviRen
     /// focus. The keys of a swipe are kept out of the focused control and handed to the callback
     /// as one MagStripeCaptured.
     /// </summary>
-    public class cMagStripeCapture
+    public class cMagStripeCapture : IMessageFilter
     {
         // %B, up to 19 digits, ^name^, YYMM, the rest of the track, ?
         private static readonly Regex Track1 = new Regex(@"^%B\d{1,19}\^[^\^]{0,26}\^\d{4}[^?]*\?$");
@@ -20,6 +20,7 @@ namespace LorviRen
         private readonly dlgMagStripeCaptured on_captured;
         private readonly StringBuilder buffer = new StringBuilder();
         private DateTime started = DateTime.MinValue;
+        private Form held_by;
 
         /// <summary>
         /// Watches the given form at once; a swipe must end within timeout_seconds of its "%".
@@ -29,6 +30,23 @@ namespace LorviRen
             this.timeout_seconds = timeout_seconds;
             this.on_captured = on_captured;
             Initialize_MagSwipe_Watchers(form);
+            Application.AddMessageFilter(this);
+        }
+
+        /// <summary>
+        /// Sees each key before any control does. Enter and Tab act on their key down, before a
+        /// key press, so the held keys are given back first: a reader's track data holds neither
+        /// before its "?".
+        /// </summary>
+        public bool PreFilterMessage(ref Message m)
+        {
+            const int WM_KEYDOWN = 0x100;
+            Keys key = (Keys)(int)m.WParam;
+            if (m.Msg == WM_KEYDOWN && buffer.Length > 0 && (key == Keys.Enter || key == Keys.Tab))
+            {
+                Give_Back(held_by);
+            }
+            return false;
         }
 
         /// <summary>
@@ -56,6 +74,7 @@ namespace LorviRen
                     return;
                 }
                 started = DateTime.Now;
+                held_by = sender as Form;
                 buffer.Append(e.KeyChar);
                 e.Handled = true;
                 return;

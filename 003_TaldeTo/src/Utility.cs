@@ -479,10 +479,12 @@ namespace TaldeTo
                     }
                     break;
 
-                // A '/' outside Probation is ignored, so in None or Body mode it counts as
-                // ordinary text or is dropped.
+                // A '/' right after a '<' ends the element; in Body mode it is text, and elsewhere
+                // it is dropped.
                 case '/':
-                    if (mode == parse_mode.Probation)
+                    if (mode == parse_mode.Body)
+                        txt.Append(c);
+                    else if (mode == parse_mode.Probation)
                     {
                     mode = parse_mode.EndTag;
                     // Names in fields2skip, compared ignoring ASCII case, are not added to the
@@ -508,6 +510,11 @@ namespace TaldeTo
                     // buffers and start a new name.
                     case parse_mode.EndTag:
                         mode = parse_mode.None;
+                        break;
+
+                    // In Body mode a '>' is text.
+                    case parse_mode.Body:
+                        txt.Append(c);
                         break;
 
                     default:

@@ -519,6 +519,7 @@ namespace TaldeTo
 				.AppendXml("emvmode", this.emvmode, true)
 
 				.AppendXml("dllversion", this.dllversion, true)
+				.AppendXml("deferred_authorization", this.deferred_authorization, true)
 
 				.AppendXml("company", this.company, true)
 				.AppendXml("comment", this.comment, true)

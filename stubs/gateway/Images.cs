@@ -67,7 +67,11 @@ namespace Gateway
             using (var font = new Font(FontFamily.GenericMonospace, fontSize > 0 ? fontSize : 10f))
             {
                 int lineHeight = (int)Math.Ceiling(font.GetHeight()) + 1;
-                int w = width > 0 ? width : Math.Max(60, (int)(lines.Select(l => l.Length).DefaultIfEmpty(1).Max() * fontSize * 0.8f) + 2 * edge + 8);
+                float textWidth;
+                using (var probe = new Bitmap(1, 1))
+                using (var measure = Graphics.FromImage(probe))
+                    textWidth = lines.Select(l => measure.MeasureString(l, font).Width).DefaultIfEmpty(0).Max();
+                int w = width > 0 ? width : Math.Max(60, (int)Math.Ceiling(textWidth) + 2 * edge + 8);
                 int h = height > 0 ? height : lines.Count * lineHeight + 2 * edge + 8;
                 var bmp = new Bitmap(w, h, PixelFormat.Format32bppArgb);
                 using (var g = Graphics.FromImage(bmp))

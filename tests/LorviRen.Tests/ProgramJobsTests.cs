@@ -315,6 +315,12 @@ namespace LorviRen.Tests
                     // "%" and anything but "B" is not a swipe: the keys go where they were typed.
                     type("%A");
                     Assert.Equal("%A", login.txtUsername.Text);
+
+                    // A "%B" ended by Enter is given back before Enter acts, as the message loop offers the key down.
+                    type("%B");
+                    var enter = Message.Create(login.txtUsername.Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero);
+                    Assert.False(((IMessageFilter)main.Global.capture).PreFilterMessage(ref enter));
+                    Assert.Equal("%A%B", login.txtUsername.Text);
                     main.Close();
                 }
             });

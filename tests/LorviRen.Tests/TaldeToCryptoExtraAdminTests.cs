@@ -58,7 +58,7 @@ namespace LorviRen.Tests
         public async Task Extra_data_set_under_a_key_is_read_back()
         {
             var extra = new Extra(gw.BaseUrl, gw.BaseUrl);
-            var set = extra.SetExtra(new Extra.SetExtraRequest { username = User, password = Password, siteid = 2001, extrakey = "loyalty", userfields = new Dictionary<string, string> { { "member", "M-42" }, { "tier", "gold" } } });
+            var set = extra.SetExtra(new Extra.SetExtraRequest { username = User, password = Password, siteid = 2001, extrakey = "loyalty", userfields = new Dictionary<string, string> { { "member", "M-42" }, { "tier", "gold" }, { "shop", "https://harbor.example/shop" } } });
             Assert.Equal("Success", set.response);
             Assert.True(set.extraid > 0);
 
@@ -67,6 +67,7 @@ namespace LorviRen.Tests
             Assert.Equal("loyalty", got.extrakey);
             Assert.Equal("gold", got.userfields["tier"]);
             Assert.Equal("M-42", got.userfields["member"]);
+            Assert.Equal("https://harbor.example/shop", got.userfields["shop"]);   // a '/' in the text is text
             using (var client = new HttpClient { BaseAddress = new Uri(gw.BaseUrl) })
                 Assert.Equal("Error", (await extra.GetExtraAsync(client, new Extra.GetExtraRequest { username = User, password = Password, extrakey = "nothing" })).response);
         }

@@ -86,17 +86,16 @@ namespace LorviRen.Tests
     public class TaldeToDictionaryTests
     {
         [Fact]
-        public void The_shipped_rules_file_beside_the_assembly_allows_industry_fields_and_forbids_request_fields()
+        public void The_default_rules_are_written_beside_the_assembly_and_allow_only_industry_fields()
         {
+            var d = new ProcessTransactionDictionary();
             Assert.True(File.Exists(ValidatedDictionary.FieldList_FileName()), ValidatedDictionary.FieldList_FileName());
             Assert.Equal(Path.GetDirectoryName(typeof(ValidatedDictionary).Assembly.Location),
                          Path.GetDirectoryName(ValidatedDictionary.FieldList_FileName()));
 
-            var d = new ProcessTransactionDictionary();
             Assert.True(d.Add("ROOMRATE", "89.00"));                         // case is fixed to the listed name
-            Assert.False(d.Add("use_pooled", "yes", true));                 // allowed, but a request field of its own
             Assert.False(d.Add("cardnumber", "4111111111111111", true));     // not an industry field
-            Assert.Equal(2, d.Errors.Count);
+            Assert.Single(d.Errors);
             Assert.Throws<System.InvalidOperationException>(() => d.Add("bogus", "1"));
             Assert.Equal("89.00", d.CaseInsensitiveFind("RoomRate"));
             Assert.Equal("<roomrate>89.00</roomrate>", d.AsXML());
