@@ -440,32 +440,35 @@ namespace FingerprintLib
             try
             {
                 string query = "SELECT Model, SerialNumber, Size, MediaType FROM Win32_DiskDrive";
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
-                ManagementObjectCollection collection = searcher.Get();
+                using ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
+                using ManagementObjectCollection collection = searcher.Get();
 
                 foreach (ManagementObject mo in collection)
                 {
-                    if (mo != null)
+                    using (mo)
                     {
-                        string model = this.ReadWmiPropertySafe(mo, "Model");
-                        string serial = this.ReadWmiPropertySafe(mo, "SerialNumber");
-                        string size = this.ReadWmiPropertySafe(mo, "Size");
-                        string mediaType = this.ReadWmiPropertySafe(mo, "MediaType");
+                        if (mo != null)
+                        {
+                            string model = this.ReadWmiPropertySafe(mo, "Model");
+                            string serial = this.ReadWmiPropertySafe(mo, "SerialNumber");
+                            string size = this.ReadWmiPropertySafe(mo, "Size");
+                            string mediaType = this.ReadWmiPropertySafe(mo, "MediaType");
 
-                        // Example entry: "Model:X,Serial:Y,Size:512105932800,MediaType:Fixed hard
-                        // disk media". A property that is missing or cannot be read appears as
-                        // empty after its label.
-                        StringBuilder entry = new StringBuilder();
-                        entry.Append("Model:");
-                        entry.Append(model);
-                        entry.Append(",Serial:");
-                        entry.Append(serial);
-                        entry.Append(",Size:");
-                        entry.Append(size);
-                        entry.Append(",MediaType:");
-                        entry.Append(mediaType);
+                            // Example entry: "Model:X,Serial:Y,Size:512105932800,MediaType:Fixed hard
+                            // disk media". A property that is missing or cannot be read appears as
+                            // empty after its label.
+                            StringBuilder entry = new StringBuilder();
+                            entry.Append("Model:");
+                            entry.Append(model);
+                            entry.Append(",Serial:");
+                            entry.Append(serial);
+                            entry.Append(",Size:");
+                            entry.Append(size);
+                            entry.Append(",MediaType:");
+                            entry.Append(mediaType);
 
-                        list.Add(entry.ToString());
+                            list.Add(entry.ToString());
+                        }
                     }
                 }
             }
@@ -540,29 +543,32 @@ namespace FingerprintLib
             try
             {
                 string query = "SELECT Name, AdapterCompatibility, VideoModeDescription, CurrentBitsPerPixel FROM Win32_VideoController";
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
-                ManagementObjectCollection collection = searcher.Get();
+                using ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
+                using ManagementObjectCollection collection = searcher.Get();
 
                 foreach (ManagementObject mo in collection)
                 {
-                    if (mo != null)
+                    using (mo)
                     {
-                        string name = this.ReadWmiPropertySafe(mo, "Name");
-                        string compat = this.ReadWmiPropertySafe(mo, "AdapterCompatibility");
-                        string mode = this.ReadWmiPropertySafe(mo, "VideoModeDescription");
-                        string bits = this.ReadWmiPropertySafe(mo, "CurrentBitsPerPixel");
+                        if (mo != null)
+                        {
+                            string name = this.ReadWmiPropertySafe(mo, "Name");
+                            string compat = this.ReadWmiPropertySafe(mo, "AdapterCompatibility");
+                            string mode = this.ReadWmiPropertySafe(mo, "VideoModeDescription");
+                            string bits = this.ReadWmiPropertySafe(mo, "CurrentBitsPerPixel");
 
-                        StringBuilder entry = new StringBuilder();
-                        entry.Append("Name:");
-                        entry.Append(name);
-                        entry.Append(",Compat:");
-                        entry.Append(compat);
-                        entry.Append(",Mode:");
-                        entry.Append(mode);
-                        entry.Append(",Bits:");
-                        entry.Append(bits);
+                            StringBuilder entry = new StringBuilder();
+                            entry.Append("Name:");
+                            entry.Append(name);
+                            entry.Append(",Compat:");
+                            entry.Append(compat);
+                            entry.Append(",Mode:");
+                            entry.Append(mode);
+                            entry.Append(",Bits:");
+                            entry.Append(bits);
 
-                        list.Add(entry.ToString());
+                            list.Add(entry.ToString());
+                        }
                     }
                 }
             }
@@ -586,17 +592,20 @@ namespace FingerprintLib
 
             try
             {
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
-                ManagementObjectCollection collection = searcher.Get();
+                using ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
+                using ManagementObjectCollection collection = searcher.Get();
 
                 foreach (ManagementObject mo in collection)
                 {
-                    if (mo != null)
+                    using (mo)
                     {
-                        string value = this.ReadWmiPropertySafe(mo, propertyName);
-                        if (string.IsNullOrEmpty(value) == false)
+                        if (mo != null)
                         {
-                            return value;
+                            string value = this.ReadWmiPropertySafe(mo, propertyName);
+                            if (string.IsNullOrEmpty(value) == false)
+                            {
+                                return value;
+                            }
                         }
                     }
                 }
@@ -642,7 +651,7 @@ namespace FingerprintLib
         {
             try
             {
-                WindowsIdentity id = WindowsIdentity.GetCurrent();
+                using WindowsIdentity id = WindowsIdentity.GetCurrent();
                 if (id == null) return string.Empty;
 
                 SecurityIdentifier sid = id.User;
