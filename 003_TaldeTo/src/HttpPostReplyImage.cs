@@ -144,9 +144,7 @@ namespace TaldeTo
             datablock = null;
             recvdata = httpResponse?.Content;
             senddata = postBody;
-            // Content type errors pass no response, so postfailed comes out false even though
-            // response is "Error".
-            postfailed = httpResponse?.Exception != null;
+            postfailed = true;
             postexception = httpResponse?.Exception?.ToString() ?? null;
         }
 
@@ -156,15 +154,14 @@ namespace TaldeTo
                 return null;
 
             // The stream is disposed only after the clone below is made, so the decoded bitmap is
-            // used while its stream is still open.
+            // used while its stream is still open, and the returned copy does not need it.
             using (var stream = new MemoryStream(imageBytes))
             {
                 var result = (Bitmap)Image.FromStream(stream);
                 var desiredDepth = GetPixelFormat(depth);
-                // Any depth without a matching format returns the decoded bitmap as is, with no
-                // conversion.
+                // Any depth without a matching format keeps the decoded bitmap's own format.
                 if (desiredDepth == PixelFormat.Undefined)
-                    return result;
+                    desiredDepth = result.PixelFormat;
 
                 // The source bitmap is disposed once the copy is made, so only the converted image
                 // is returned to the caller.

@@ -95,10 +95,7 @@ namespace TaldeTo
             datablock       = postResponse.Content;
             recvdata        = postResponse.Content;
             senddata        = postBody;
-            // postfailed is true only when an exception was caught; a plain non-success status
-            // with no exception still shows response "Error" and responsecode 2 but postfailed
-            // false.
-            postfailed      = postResponse.Exception != null;
+            postfailed      = true;
             postexception   = postResponse.Exception?.ToString() ?? null;
         }
 

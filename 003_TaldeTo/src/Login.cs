@@ -594,6 +594,7 @@ namespace TaldeTo
 				conveniencefee_settings = "NNNNNNN";
 				conveniencefee_receiptlabel = "Convenience Fee:";
 				cashadvance_enabled = false;
+				quickbooks_active = false;
 				ecc.Clear();
 				cer.Clear();
 				gti.Clear();
@@ -985,6 +986,8 @@ namespace TaldeTo
 				passwordresetemail = "";
 				force_reset = false;
 				LastPWChange = DateTime.MinValue;
+				auto_expire = false;
+				expiredays = 0;
 				messageline1 = "";
 				messageline2 = "";
 				messageline3 = "";

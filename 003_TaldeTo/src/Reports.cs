@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Text;
 
 using System.Threading.Tasks;
@@ -1904,10 +1905,9 @@ namespace TaldeTo
 				password            = "";
 				clientid            = 0;
 				siteid              = 0;
-				// Defaults to today with no time part. The "/" in a custom format becomes the
-				// current culture's date separator, so the text depends on the thread culture.
-				startdate           = DateTime.Today.ToString("MM/dd/yy");
-				enddate             = DateTime.Today.ToString("MM/dd/yy");
+				// Defaults to today with no time part, written with "/" whatever the thread culture.
+				startdate           = DateTime.Today.ToString("MM/dd/yy", CultureInfo.InvariantCulture);
+				enddate             = DateTime.Today.ToString("MM/dd/yy", CultureInfo.InvariantCulture);
 				firstname           = "";
 				lastname            = "";
 				city                = "";
@@ -1961,6 +1961,7 @@ namespace TaldeTo
 				search = Utility.AppendXml(search,"city",city,true);
 				search = Utility.AppendXml(search,"state",state,true);
 				search = Utility.AppendXml(search,"zip",zip,true);
+				search = Utility.AppendXml(search,"email",email,true);
 				search = Utility.AppendXml(search,"amount",amount,true);
 				search = Utility.AppendXml(search,"clienttransref",clienttransref,true);
 				search = Utility.AppendXml(search,"transtype",transtype,true);
@@ -2069,10 +2070,10 @@ namespace TaldeTo
 				username = "";
 				password = "";
 				siteid = 0;
-				// Defaults to today's date, as in SearchTransactionsRequest, with the same
-				// culture-dependent separator. The other date-range requests default to "".
-				startdate = DateTime.Today.ToString("MM/dd/yy");
-				enddate = DateTime.Today.ToString("MM/dd/yy");
+				// Defaults to today's date, as in SearchTransactionsRequest, written the same way.
+				// The other date-range requests default to "".
+				startdate = DateTime.Today.ToString("MM/dd/yy", CultureInfo.InvariantCulture);
+				enddate = DateTime.Today.ToString("MM/dd/yy", CultureInfo.InvariantCulture);
 			}
 
 			public string Serialize()

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -832,10 +833,9 @@ namespace TaldeTo
 				clientid = 0;
 				siteid = 0;
 				// Both dates default to today, so a fresh or cleared request searches a single
-				// day. In a .NET custom format "/" is the culture's date separator, so the output
-				// follows the current culture.
-				startdate = DateTime.Today.ToString("MM/dd/yy");
-				enddate = DateTime.Today.ToString("MM/dd/yy");
+				// day. They are written with "/" whatever the current culture.
+				startdate = DateTime.Today.ToString("MM/dd/yy", CultureInfo.InvariantCulture);
+				enddate = DateTime.Today.ToString("MM/dd/yy", CultureInfo.InvariantCulture);
 				sessionid = "";
 				amount = "";
 				approvedamt = "";
@@ -1644,7 +1644,7 @@ namespace TaldeTo
 				try
 				{
 					foreach (var sField in Utility.GetXmlTagValues(xml, "Field"))
-						fields.Add(Utility.XMLExtract(sField, "fieldname"), Utility.XMLExtract(sField, "fieldvalue"));
+						fields[Utility.XMLExtract(sField, "fieldname")] = Utility.XMLExtract(sField, "fieldvalue");
 				}
 				catch { }
 

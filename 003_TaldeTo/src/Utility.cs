@@ -302,7 +302,9 @@ namespace TaldeTo
             if (getSecondInstance)
             {
                 startPos = xml.IndexOf(startTag, contentStart + startTag.Length, StringComparison.OrdinalIgnoreCase);
+                if (startPos == -1) return "";
                 contentStart = startPos + startTag.Length;
+                endPos = xml.IndexOf(endTag, contentStart, StringComparison.OrdinalIgnoreCase);
             }
 
             var length = endPos - contentStart;
@@ -448,8 +450,8 @@ namespace TaldeTo
         public static void XMLExtractAll(string raw_xml, Dictionary<string, string> userfields, List<string> fields2skip)
         {
             // This is a hand-written state machine, not an XML parser: each leaf element's name
-            // and text go into userfields, and attributes, nesting and entities get no special
-            // handling.
+            // and text go into userfields, an element that holds others is not stored itself, and
+            // attributes and entities get no special handling.
             parse_mode mode = parse_mode.None;
             StringBuilder tag = new StringBuilder(128);
             StringBuilder txt = new StringBuilder(128);
@@ -491,9 +493,9 @@ namespace TaldeTo
                     // dictionary.
                     if (fields2skip.ContainsOrdinalCaseInsensitive(tag))
                         break;
-                    // Name and text are trimmed before they are stored; Add throws if the same
-                    // element name occurs twice.
-                    userfields.Add(tag.ToString().Trim(), txt.ToString().Trim());
+                    // Name and text are trimmed before they are stored; an element name that occurs
+                    // again keeps its last text.
+                    userfields[tag.ToString().Trim()] = txt.ToString().Trim();
                     tag.Clear();
                     txt.Clear();
                     }
@@ -533,6 +535,14 @@ namespace TaldeTo
 
                     case parse_mode.Body:
                         txt.Append(c);
+                        break;
+
+                    // A '<' that no '/' follows opens a nested element, which starts a new name.
+                    case parse_mode.Probation:
+                        mode = parse_mode.StartTag;
+                        tag.Clear();
+                        txt.Clear();
+                        tag.Append(c);
                         break;
                     }
                     break;
@@ -821,9 +831,10 @@ namespace TaldeTo
         public static string safe_str_to_amount(string s, string dflt)
         {
             double val;
-            // The value is cut off, not rounded, to cents: 12.349 gives "12.34"; N2 adds group
-            // separators from the current culture, for example "1,234.50".
-            return (string.IsNullOrWhiteSpace(s) || !double.TryParse(s, out val)) ? dflt : string.Format("{0:N2}", Math.Truncate(val * 100) / 100);
+            // The value is cut off, not rounded, to cents: 12.349 gives "12.34"; it is cut as a
+            // decimal, so 1.13 stays 1.13. N2 adds group separators from the current culture, for
+            // example "1,234.50".
+            return (string.IsNullOrWhiteSpace(s) || !double.TryParse(s, out val)) ? dflt : string.Format("{0:N2}", Math.Truncate((decimal)val * 100) / 100);
         }
 
         public static Enum safe_str_to_enum(string s, Type enumtype, Enum dflt)

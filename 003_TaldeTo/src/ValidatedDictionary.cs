@@ -253,9 +253,10 @@ namespace TaldeTo
 
         public void RefreshRules()
         {
-            // These are the lists from the previous factory calls.
-            AllowedKeys?.Clear();
-            ForbiddenKeys?.Clear();
+            // The lists from the previous factory calls may be the factories' own, so they are
+            // replaced with empty ones rather than cleared.
+            AllowedKeys = new List<string>();
+            ForbiddenKeys = new List<string>();
 
             // call the passed functions (performance hit at application level, but clearer definitions)
             AllowedKeys = _delSavedAllowedKeyFactory != null ? _delSavedAllowedKeyFactory() : new List<string>();

@@ -1875,14 +1875,14 @@ namespace TaldeTo
 		public async Task<ProcessTransactionReply> ProcessTransactionAsync(ProcessTransactionRequest request, int timeout = 90)
 		{
 			// The call stops with a local "Fail" reply and responsecode "1", without posting, when
-			// statsURL is blank. The post itself goes to transURL.
-			if (string.IsNullOrWhiteSpace(this.statsURL))
+			// transURL, where the post goes, is blank.
+			if (string.IsNullOrWhiteSpace(this.transURL))
 			{
 				return new ProcessTransactionReply
 				{
 					response = "Fail",
 					responsecode = "1",
-					description = "statsURL is not set."
+					description = "transURL is not set."
 				};
 			}
 
@@ -1949,13 +1949,13 @@ namespace TaldeTo
 
 		public async Task<CloseBatchReply> CloseBatchAsync(CloseBatchRequest request, int timeout = 60)
 		{
-			if (string.IsNullOrWhiteSpace(this.statsURL))
+			if (string.IsNullOrWhiteSpace(this.transURL))
 			{
 				return new CloseBatchReply
 				{
 					response = "Fail",
 					responsecode = "1",
-					description = "statsURL is not set."
+					description = "transURL is not set."
 				};
 			}
 
@@ -2015,13 +2015,13 @@ namespace TaldeTo
 
 		public async Task<ProcessTransactionCompletionReply> ProcessTransactionCompletionAsync(ProcessTransactionCompletionRequest request, int timeout = 60)
 		{
-			if (string.IsNullOrWhiteSpace(this.statsURL))
+			if (string.IsNullOrWhiteSpace(this.transURL))
 			{
 				return new ProcessTransactionCompletionReply
 				{
 					response = "Fail",
 					responsecode = "1",
-					description = "statsURL is not set."
+					description = "transURL is not set."
 				};
 			}
 
@@ -2076,13 +2076,13 @@ namespace TaldeTo
 
 		public async Task<GetSurchargeReply> GetSurchargeAsync(GetSurchargeRequest request, int timeout = 60)
 		{
-			if (string.IsNullOrWhiteSpace(this.statsURL))
+			if (string.IsNullOrWhiteSpace(this.transURL))
 			{
 				return new GetSurchargeReply
 				{
 					response = "Fail",
 					responsecode = "1",
-					description = "statsURL is not set."
+					description = "transURL is not set."
 				};
 			}
 
@@ -2137,13 +2137,13 @@ namespace TaldeTo
 
 		public async Task<GetConvenienceFeeReply> GetConvenienceFeeAsync(GetConvenienceFeeRequest request, int timeout = 60)
 		{
-			if (string.IsNullOrWhiteSpace(this.statsURL))
+			if (string.IsNullOrWhiteSpace(this.transURL))
 			{
 				return new GetConvenienceFeeReply
 				{
 					response = "Fail",
 					responsecode = "1",
-					description = "statsURL is not set."
+					description = "transURL is not set."
 				};
 			}
 
@@ -2198,13 +2198,13 @@ namespace TaldeTo
 
 		public async Task<GetBINCountReply> GetBINCountAsync(GetBINCountRequest request, int timeout = 60)
 		{
-			if (string.IsNullOrWhiteSpace(this.statsURL))
+			if (string.IsNullOrWhiteSpace(this.transURL))
 			{
 				return new GetBINCountReply
 				{
 					response = "Fail",
 					responsecode = "1",
-					description = "statsURL is not set."
+					description = "transURL is not set."
 				};
 			}
 
@@ -2259,13 +2259,13 @@ namespace TaldeTo
 
 		public async Task<GetHealthCardReply> GetHealthCardAsync(GetHealthCardRequest request, int timeout = 60)
 		{
-			if (string.IsNullOrWhiteSpace(this.statsURL))
+			if (string.IsNullOrWhiteSpace(this.transURL))
 			{
 				return new GetHealthCardReply
 				{
 					response = "Fail",
 					responsecode = "1",
-					description = "statsURL is not set."
+					description = "transURL is not set."
 				};
 			}
 

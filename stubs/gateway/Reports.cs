@@ -167,7 +167,7 @@ namespace Gateway
                 (!Has("cardpart") || t.CardNumber.EndsWith(r["cardpart"]) || t.CardNumber.StartsWith(r["cardpart"])) &&
                 (!Has("server") || Like(t.Clerk, r["server"])) && (!Has("approved") || t.Approved.Equals(r["approved"].Substring(0, 1), StringComparison.OrdinalIgnoreCase)) &&
                 (!(Lower(r["hide_voids"]) == "yes" || Lower(r["hide_voids"]) == "true") || (!t.Voided && t.TransType != "VOID")) &&
-                (!Has("zip") || (t.Fields.ContainsKey("zip") && t.Fields["zip"] == r["zip"])) &&
+                (!Has("zip") || (t.Fields.ContainsKey("zip") && t.Fields["zip"] == r["zip"])) && (!Has("email") || Like(t.Email, r["email"])) &&
                 (!Has("city") || (t.Fields.ContainsKey("city") && Like(t.Fields["city"], r["city"]))) &&
                 (!Has("state") || (t.Fields.ContainsKey("state") && Like(t.Fields["state"], r["state"]))) &&
                 (!Has("company") || (t.Fields.ContainsKey("company") && Like(t.Fields["company"], r["company"])))).ToList();

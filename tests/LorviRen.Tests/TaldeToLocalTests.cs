@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net.Http;
 using TaldeTo;
@@ -112,6 +113,12 @@ namespace LorviRen.Tests
             var open = new ValidatedDictionary(null, () => new List<string> { "secret" }, true);
             Assert.True(open.Add("anything", "v"));
             Assert.False(open.Add("Secret", "v", true));
+
+            // Refreshed rules read the factory's own list again, which the refresh leaves whole.
+            var shared = new List<string> { "a" };
+            var again = new ValidatedDictionary(() => shared);
+            again.RefreshRules();
+            Assert.True(again.Add("a", "1", true));
         }
     }
 
@@ -125,9 +132,29 @@ namespace LorviRen.Tests
             Assert.Equal("a & bc", Utility.XMLExtract(xml, "description"));
             Assert.Equal("a & b\r\nc", Utility.XMLExtract(xml, "description", true));
             Assert.Equal("Illinois", Utility.XMLExtract(xml, "state", false, true));
+            Assert.Equal("2", Utility.XMLExtract("<a>1</a><a>2</a>", "a", false, true));
             Assert.Equal("", Utility.XMLExtract(xml, "missing"));
             Assert.Equal(0, Utility.XMLExtractI("<n>x</n>", "n"));
             Assert.True(Utility.XMLExtractBool("<f>Yes</f>", "f"));
+            Assert.Equal("1.13", Utility.safe_str_to_amount("1.13", ""));
+
+            // XMLExtractAll: the leaves inside a wrapping element, and a repeated name keeps its last text.
+            var fields = new Dictionary<string, string>();
+            Utility.XMLExtractAll("<reply><a>1</a><b>x/y</b><a>2</a></reply>", fields, null);
+            Assert.Equal("a=2|b=x/y", Utility.Dictionary2PipeDelimitedMatchedPairs(fields));
+        }
+
+        [Fact]
+        public void Default_session_search_dates_are_sent_as_mm_dd_yy_in_any_culture()
+        {
+            var saved = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                string today = "startdate=" + Utility.UrlEncode(System.DateTime.Today.ToString("MM/dd/yy", CultureInfo.InvariantCulture));
+                Assert.Contains(today, new Sessions.SearchSessionsRequest().Serialize());
+            }
+            finally { CultureInfo.CurrentCulture = saved; }
         }
 
         [Fact]
@@ -152,8 +179,8 @@ namespace LorviRen.Tests
         [Fact]
         public void A_blank_stats_url_or_base_address_gives_the_Fail_reply()
         {
-            string saved = TaldeTo.TaldeTo.default_statsURL;
-            TaldeTo.TaldeTo.default_statsURL = "";
+            string saved = TaldeTo.TaldeTo.default_statsURL, savedTrans = TaldeTo.TaldeTo.default_transURL;
+            TaldeTo.TaldeTo.default_statsURL = TaldeTo.TaldeTo.default_transURL = "";
             try
             {
                 var login = new Login("", " ");
@@ -165,7 +192,7 @@ namespace LorviRen.Tests
                 Assert.Equal("Fail", new Reports("", "").GetOpenBatch(new Reports.GetOpenBatchRequest("plain", "x", 2001)).response);
                 Assert.Equal("Fail", new Admin("", "").GetBatchCloseSettings(new Admin.GetBatchCloseSettingsRequest()).response);
             }
-            finally { TaldeTo.TaldeTo.default_statsURL = saved; }
+            finally { TaldeTo.TaldeTo.default_statsURL = saved; TaldeTo.TaldeTo.default_transURL = savedTrans; }
 
             using (var client = new HttpClient())
             {

@@ -74,6 +74,8 @@ namespace LorviRen.Tests
             var found = await reports.SearchTransactionsAsync(new Reports.SearchTransactionsRequest { username = User, password = Password, siteid = 2001, transtype = "SALE" });
             Assert.Equal("2", found.recordcount);
             Assert.All(found.transactions, t => Assert.Equal("Rivera", t.lastname));
+            var byEmail = await reports.SearchTransactionsAsync(new Reports.SearchTransactionsRequest { username = User, password = Password, siteid = 2001, email = "nobody@harbor.example" });
+            Assert.Equal("0", byEmail.recordcount);
             var none = await reports.GetExpirationDateAsync(new Reports.GetExpirationDateRequest(User, Password, 999));
             Assert.Equal("", none.expdate);
 

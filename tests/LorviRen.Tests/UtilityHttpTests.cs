@@ -19,13 +19,19 @@ namespace LorviRen.Tests
             return port;
         }
 
+        private static HttpListener Listen(int port)
+        {
+            var listener = new HttpListener();
+            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+            listener.Start();
+            return listener;
+        }
+
         [Fact]
         public void HttpPost_reads_the_reply_fields_from_the_answer()
         {
             int port = FreePort();
-            var listener = new HttpListener();
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-            listener.Start();
+            var listener = Listen(port);
             string received = null;
             var serve = Task.Run(() =>
             {
@@ -46,6 +52,31 @@ namespace LorviRen.Tests
             Assert.Equal("0", reply.responsecode);
             Assert.Equal("u", reply.responseurl);
             Assert.Equal("a=1&b=2", reply.senddata);
+        }
+
+        [Fact]
+        public void A_text_or_image_post_answered_with_an_error_status_is_a_failed_post()
+        {
+            int port = FreePort();
+            var listener = Listen(port);
+            var serve = Task.Run(() =>
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    var ctx = listener.GetContext();
+                    ctx.Response.StatusCode = 500;
+                    ctx.Response.Close();
+                }
+            });
+
+            HttpPostReplyText text = Utility.HttpPostText($"http://127.0.0.1:{port}/x", "a=1", 10);
+            HttpPostReplyImage image = Utility.HttpPostImage($"http://127.0.0.1:{port}/x", "a=1", 32, 10);
+            serve.Wait(5000);
+            listener.Stop();
+
+            Assert.Equal(new[] { "Error", "Error" }, new[] { text.response, image.response });
+            Assert.True(text.postfailed);
+            Assert.True(image.postfailed);
         }
 
         [Fact]
