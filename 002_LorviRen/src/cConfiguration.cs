@@ -208,15 +208,14 @@ namespace LorviRen
             
             TaldeTo_Current_Site_Id = cUtilities.XMLExtract(xml, "SiteID", "0");
 
-            // These fall back to empty strings rather than the Clear defaults, so a file without
-            // them leaves these options blank.
-            AutoScan = cUtilities.XMLExtract(xml, "AutoScan", "");
-            ReqPath = cUtilities.XMLExtract(xml, "ReqPath", "");
-            ReportOption = cUtilities.XMLExtract(xml, "ReportOption", "");
-            OutputFormat = cUtilities.XMLExtract(xml, "OutputFormat", "");
-            EmailSettings = cUtilities.XMLExtract(xml, "EmailSettings", "");
-            ExpDateFormat = cUtilities.XMLExtract(xml, "ExpDateFormat", "");
-            DecimalOption = cUtilities.XMLExtract(xml, "DecimalOption", "");
+            // These fall back to the defaults just set by Clear when the file lacks them.
+            AutoScan = cUtilities.XMLExtract(xml, "AutoScan", AutoScan);
+            ReqPath = cUtilities.XMLExtract(xml, "ReqPath", ReqPath);
+            ReportOption = cUtilities.XMLExtract(xml, "ReportOption", ReportOption);
+            OutputFormat = cUtilities.XMLExtract(xml, "OutputFormat", OutputFormat);
+            EmailSettings = cUtilities.XMLExtract(xml, "EmailSettings", EmailSettings);
+            ExpDateFormat = cUtilities.XMLExtract(xml, "ExpDateFormat", ExpDateFormat);
+            DecimalOption = cUtilities.XMLExtract(xml, "DecimalOption", DecimalOption);
             FirstRowFieldNames = cUtilities.XMLExtract(xml, "FirstRowFieldNames", "0");
 
             // FirstRowFieldNames is a flag; any value other than "0" or "1" is forced back to "0".

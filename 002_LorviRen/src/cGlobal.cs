@@ -65,8 +65,8 @@ namespace LorviRen
         public Dictionary<string, cSite> Sites = new Dictionary<string, cSite>();
 
         /// <summary>
-        /// The site id is read from the main form label's Tag; any failure, including a Tag that is
-        /// not a string, gives "".
+        /// The site id is read from the main form label's Tag; no Tag, or any failure, including a
+        /// Tag that is not a string, gives "".
         /// </summary>
         public string Current_Site_Id
         {
@@ -74,7 +74,7 @@ namespace LorviRen
             {
                 try
                 {
-                    return (string)MainForm.lblSiteID.Tag;
+                    return (string)MainForm.lblSiteID.Tag ?? "";
                 }
                 catch
                 {
@@ -553,16 +553,21 @@ namespace LorviRen
         #endregion
         #region Form Handling Functions
         /// <summary>
-        /// Runs on the worker thread, yet it creates WinForms controls.
+        /// Runs on the worker thread, which hands the building of the form's controls to the UI
+        /// thread that shows them.
         /// </summary>
         private void create_new_form(object sender, DoWorkEventArgs e)
         {
-            // The form type must have a constructor that takes cGlobal.
-            frmEmbeddableForm instantiated_form = (frmEmbeddableForm)Activator.CreateInstance(this.Available_Forms[this.new_Embedded_Form_Name], new object[] { this });
-            capture.Initialize_MagSwipe_Watchers(instantiated_form);
-            // The form is stored under its upper-cased name, but it is looked up later by the
-            // exact requested name, so any request that is not upper-case is reported as missing.
-            this.Instantiated_Forms.Add(this.new_Embedded_Form_Name.ToUpper(), instantiated_form);
+            MainForm.Invoke((MethodInvoker)(() =>
+            {
+                // The form type must have a constructor that takes cGlobal.
+                frmEmbeddableForm instantiated_form = (frmEmbeddableForm)Activator.CreateInstance(this.Available_Forms[this.new_Embedded_Form_Name], new object[] { this });
+                capture.Initialize_MagSwipe_Watchers(instantiated_form);
+                // The form is stored under its upper-cased name, but it is looked up later by
+                // the exact requested name, so any request that is not upper-case is reported as
+                // missing.
+                this.Instantiated_Forms.Add(this.new_Embedded_Form_Name.ToUpper(), instantiated_form);
+            }));
             e.Result = 0;
         }
 
@@ -680,7 +685,9 @@ namespace LorviRen
             if (evt.MagStripe.Trim().Length > 0)
             {
                 MagneticStripe = evt.MagStripe.Trim();
-                MessageBox.Show(MagneticStripe);
+                // Only the last four digits of each run of digits are shown, so the card number
+                // and the rest of the track are not put on the screen.
+                MessageBox.Show(System.Text.RegularExpressions.Regex.Replace(MagneticStripe, @"\d(?=\d{4})", "X"));
             }
         }
 

@@ -1070,6 +1070,7 @@ namespace LorviRen
             }
             catch (Exception ex)
             {
+                fs.Close();
                 MessageBox.Show("Error reading XML: " + ex.Message);
                 return;
             }
@@ -1100,6 +1101,7 @@ namespace LorviRen
             int XMLRecordsRead = root_nodes.Count;
             if (XMLRecordsRead < 1)
             {
+                fs.Close(); results_file.Close();
                 MessageBox.Show("Request file missing <requests> tag!"); return;
             }
             AmRunning = true;
@@ -1126,9 +1128,16 @@ namespace LorviRen
                         response = response.Replace("<invoiceno></invoiceno>", "<invoiceno>" + senttransref + "</invoiceno>");
                     }
                     catch { }
-                    // A reply that is not well-formed XML throws here and ends the run with the
-                    // .ZZZ file left open.
-                    doctemp.LoadXml(response);
+                    // A reply that is not well-formed XML, such as the empty one when the gateway
+                    // can't be reached, is answered with an error reply in its place.
+                    try
+                    {
+                        doctemp.LoadXml(response);
+                    }
+                    catch (XmlException ex)
+                    {
+                        doctemp.LoadXml("<reply><response>Error</response><responsecode>2</responsecode><description>Reply is not valid XML: " + Utility.XMLEncode(ex.Message) + "</description></reply>");
+                    }
                     // Display retrieved node's value.
                     XmlElement rootReply = doctemp.DocumentElement;
 
@@ -1279,9 +1288,10 @@ namespace LorviRen
             report_approved = "";
             report_declined = "";
             report_batch = "";
-            // The report takes the request name with .RPT in place of .REQ, or gets .RPT appended.
-            // The name is upper-cased; its folder is kept as it is.
-            ReportFile = Path.Combine(Path.GetDirectoryName(Filename), Path.GetFileName(Filename).ToUpper().Replace(".REQ", ".RPT"));
+            // The report takes the request name with .RPT in place of .REQ (or .HLD, the name a
+            // scanned request is processed under), or gets .RPT appended. The name is upper-cased;
+            // its folder is kept as it is.
+            ReportFile = Path.Combine(Path.GetDirectoryName(Filename), Path.GetFileName(Filename).ToUpper().Replace(".REQ", ".RPT").Replace(".HLD", ".RPT"));
             if (ReportFile.ToUpper().IndexOf(".RPT") < 0)
             {
                 ReportFile = ReportFile + ".RPT";
@@ -1306,7 +1316,7 @@ namespace LorviRen
                     file_testreport.WriteLine("** Run Log for Each Transaction **");
                 }
             }
-            outfile = Path.Combine(Path.GetDirectoryName(Filename), Path.GetFileName(Filename).ToUpper().Replace(".REQ", ".ANS"));
+            outfile = Path.Combine(Path.GetDirectoryName(Filename), Path.GetFileName(Filename).ToUpper().Replace(".REQ", ".ANS").Replace(".HLD", ".ANS"));
             if (outfile.ToUpper().IndexOf(".ANS") < 0)
             {
                 outfile = outfile + ".ANS";
@@ -1849,7 +1859,7 @@ namespace LorviRen
                         }
                         expdate = garrofen.VB6Right("00" + taldeto_b.expmonth, 2) + garrofen.VB6Right("00" + taldeto_b.expyear, 2);
                         clerk = taldeto_b.clerkname;
-                        zip = taldeto_b.address;
+                        zip = taldeto_b.zip;
                         address = taldeto_b.address;
                         SlimID = taldeto_bo.gateid;
                         authcode = taldeto_bo.authcode;
@@ -1936,7 +1946,8 @@ namespace LorviRen
                         }
                         // With ExpDateFormat "0", an expdate like "1225" splits into month 12 and
                         // year 25. When the field is longer and ends in "?", the text after the
-                        // first four characters is card track data.
+                        // first four characters is card track data. Other formats keep the field
+                        // as it is.
                         if (cConfiguration.ExpDateFormat == "0")
                         {
                             if (expdate.Length >= 4)
@@ -1952,8 +1963,8 @@ namespace LorviRen
                                     }
                                 }
                             }
+                            expdate = expmonth + expyear + trackdata;
                         }
-                        expdate = expmonth + expyear + trackdata;
 
                         temptok = "";
                         // A clerk field starting with "~" carries a site id instead of a clerk
@@ -2390,7 +2401,7 @@ namespace LorviRen
                 }
             }
             REQ.Enabled = true;
-            Cursor.Current = Cursors.WaitCursor;
+            Cursor.Current = Cursors.Default;
         }
     }
 }

@@ -463,7 +463,7 @@ namespace LorviRen
                             }
 
 
-                            if (Global.UserSettings.seeallsites == true || defSiteId == 0)
+                            if (Global.UserSettings?.seeallsites == true || defSiteId == 0)
                             {
 
                                 Global.Sites.Add(site.siteid.ToString(), site);
@@ -549,7 +549,8 @@ namespace LorviRen
                     for (int x = 0; x < count; x++)
                     {
 
-                        if ((mnuSites.Items[x] as ToolStripMenuItem).Tag.Equals(defSiteId.ToString()))
+                        // The site chosen last is kept; the default site stands in until it is found.
+                        if ((mnuSites.Items[x] as ToolStripMenuItem).Tag.Equals(cConfiguration.TaldeTo_Current_Site_Id) || (siteIndex == -1 && (mnuSites.Items[x] as ToolStripMenuItem).Tag.Equals(defSiteId.ToString())))
                         {
                             siteIndex = x;
                         }

@@ -25,11 +25,11 @@ namespace LorviRen.Tests
         }
 
         /// <summary>
-        /// Logs in with AutoScan on and the given OutputFormat, drops the request file as NAME.REQ
+        /// Logs in with AutoScan on and the given OutputFormat (and ExpDateFormat), drops the request file as NAME.REQ
         /// into ReqPath (a lower-case folder), pumps until the answer file is there and hands the
         /// folder and the import screen to check.
         /// </summary>
-        private void Scan(string outputFormat, string name, string content, string answerFile, Action<string, frmImport> check)
+        private void Scan(string outputFormat, string name, string content, string answerFile, Action<string, frmImport> check, string expDateFormat = "0")
         {
             MainFormTests.RunOnUiThread(() =>
             {
@@ -39,7 +39,7 @@ namespace LorviRen.Tests
                 Directory.CreateDirectory(config);
                 File.WriteAllText(Path.Combine(config, "Settings.xml"), "<Settings><Import><AutoScan>1</AutoScan><ReqPath>" + dir +
                     "</ReqPath><ReportOption>1</ReportOption><OutputFormat>" + outputFormat + "</OutputFormat><EmailSettings>0</EmailSettings>" +
-                    "<ExpDateFormat>0</ExpDateFormat><DecimalOption>1</DecimalOption><FirstRowFieldNames>0</FirstRowFieldNames>" +
+                    "<ExpDateFormat>" + expDateFormat + "</ExpDateFormat><DecimalOption>1</DecimalOption><FirstRowFieldNames>0</FirstRowFieldNames>" +
                     "<TaldeTo_Trans_URL>" + _gateway.BaseUrl + "</TaldeTo_Trans_URL><TaldeTo_Stats_URL>" + _gateway.BaseUrl +
                     "</TaldeTo_Stats_URL></Import></Settings>");
                 using (var main = new frmMain(new string[0]))
@@ -71,14 +71,15 @@ namespace LorviRen.Tests
         [Fact]
         public void Format_L_answers_each_line_after_it_and_the_batch_close_reads_the_gateways_status()
         {
+            // ExpDateFormat 1 sends the expiry field as it is.
             Scan("3", "L1", Lines(
                 "C1,alice,L001,4111111111111111,1230,15.00,12345,1 Main St,,123",
                 "C1,bob,L002,5555555555554444,0120,7.00",
                 "C9,alice,L003,4111111111111111,1230,3.00",
                 "C1,~2002,L004,5555555555554444,1230,10.00,12345",
-                "BT"), "L1.HLD.ANS", (dir, import) =>
+                "BT"), "L1.ANS", (dir, import) =>
             {
-                string[] ans = File.ReadAllLines(Path.Combine(dir, "L1.HLD.ANS"));
+                string[] ans = File.ReadAllLines(Path.Combine(dir, "L1.ANS"));
                 Assert.Equal(10, ans.Length);
                 Assert.Equal("C1,alice,L001,4111111111111111,1230,15.00,12345,1 Main St,,123", ans[0]);
                 Assert.Matches("^\"\\d{4}-\\d\\d-\\d\\d\",\"\\d\\d:\\d\\d:\\d\\d\",\"Y\\d{6}Y\"$", ans[1]);
@@ -90,7 +91,7 @@ namespace LorviRen.Tests
                 Assert.Equal("BT", ans[8]);
                 Assert.EndsWith(",\"Y\"", ans[9]);
 
-                string rpt = File.ReadAllText(Path.Combine(dir, "L1.HLD.RPT"));
+                string rpt = File.ReadAllText(Path.Combine(dir, "L1.RPT"));
                 Assert.Contains("Batch Processing Report for: " + Path.Combine(dir, "L1.HLD"), rpt);
                 Assert.Matches(@"\| Y \|BATCH \|          \|\s*[^|]*25[.,]00[^|]*\|.*\|Batch \d+ closed: \d+ transactions, total ", rpt);
                 string declined = Regex.Match(rpt, @"\*\* Declined Listing \*\*(.*?)\*\* Approved", RegexOptions.Singleline).Groups[1].Value;
@@ -98,7 +99,7 @@ namespace LorviRen.Tests
                 Assert.Contains("*UNKNOWN_TRANSTYPE", declined);
                 Assert.Matches(@"Approved Sales:\s+2  For: \D*25[.,]00", rpt);
                 Assert.Matches(@"Declined Sales:\s+1  For: \D*7[.,]00", rpt);
-            });
+            }, expDateFormat: "1");
         }
 
         [Fact]
@@ -109,18 +110,18 @@ namespace LorviRen.Tests
                 "C1,alice,S002,4111111111111111,1230,6.00,,,,12",
                 "C1,alice,S005,4111111111111111,,2.00",
                 "C1,~2999,S003,4111111111111111,1230,4.00",
-                "BT"), "S1.HLD.ANS", (dir, import) =>
+                "BT"), "S1.ANS", (dir, import) =>
             {
                 // One answer line per request line: the unknown site is answered once, and a sale
                 // without an expiry is not sent with the line before's.
-                string[] ans = File.ReadAllLines(Path.Combine(dir, "S1.HLD.ANS"));
+                string[] ans = File.ReadAllLines(Path.Combine(dir, "S1.ANS"));
                 Assert.Equal(5, ans.Length);
                 Assert.Matches("^C1,alice,S001,4111111111111111,1230,21.00,12345,,,123,\"\\d+\",\"Y\",\"\\d{6}\",\"\",\"Z\",\"M\"$", ans[0]);
                 Assert.Matches("^C1,alice,S002,4111111111111111,1230,6.00,,,,12,\"\\d+\",\"N\",\"\",\"CVV2_MISMATCH\",\"N\",\"N\"$", ans[1]);
                 Assert.Matches("^C1,alice,S005,4111111111111111,,2.00,\"\\d+\",\"N\",\"\",\"INVALID_EXPDATE\",", ans[2]);
                 Assert.Equal("C1,~2999,S003,4111111111111111,1230,4.00,\"0\",\"N\",\"\",\"SITE_NOT_FOUND:2999\",\" \",\" \"", ans[3]);
                 Assert.Equal("BT,\"0\",\"Y\",\"\",\"\",\"\",\"\"", ans[4]);
-                Assert.Contains("Unsupported siteid, line 4, siteid:2999", File.ReadAllText(Path.Combine(dir, "S1.HLD.RPT")));
+                Assert.Contains("Unsupported siteid, line 4, siteid:2999", File.ReadAllText(Path.Combine(dir, "S1.RPT")));
 
                 import.btnStopScan.PerformClick();
                 Assert.True(import.btnProcessBatch.Visible);
@@ -141,9 +142,9 @@ namespace LorviRen.Tests
                 line("1", "2001", "C1", "12.34", "4111111111111111", "2030"),
                 line("2", "2002", "C3", "5.00", "5555555555554444", "2030"),
                 line("3", "2001", "C1", "7.00", "4111111111111111", "2020"),
-                line("4", "2999", "C1", "3.00", "4111111111111111", "2030")), "E1.HLD.ANS", (dir, import) =>
+                line("4", "2999", "C1", "3.00", "4111111111111111", "2030")), "E1.ANS", (dir, import) =>
             {
-                string[] ans = File.ReadAllLines(Path.Combine(dir, "E1.HLD.ANS"));
+                string[] ans = File.ReadAllLines(Path.Combine(dir, "E1.ANS"));
                 Assert.Equal(4, ans.Length);
                 Assert.Matches(@"^1\|\d+\|V\|1111\|Y\|\d{6}\|\|Y\|P\|12\.34\|12\.34\|\|E001\|TKN\d+$", ans[0]);
                 Assert.Matches(@"^2\|\d+\|M\|4444\|Y\|\d{6}\|\|Y\|P\|5\.00\|5\.00\|\|E002\|TKN\d+$", ans[1]);
@@ -171,6 +172,13 @@ namespace LorviRen.Tests
                 Assert.Equal("X001", replies[0].SelectSingleNode("datablock/invoiceno").InnerText);
                 Assert.Equal("N", replies[1].SelectSingleNode("datablock/approved").InnerText);
                 Assert.Equal("Declined: EXPIRED_CARD", replies[1].SelectSingleNode("description").InnerText);
+
+                // A gateway that can't be reached gives an empty reply, which is answered with an error reply.
+                cConfiguration.TaldeTo_Trans_URL = "http://127.0.0.1:9";
+                File.WriteAllText(Path.Combine(dir, "X2.REQ"), "<requests><request><transtype>SALE</transtype></request></requests>");
+                MainFormTests.PumpUntil(() => File.Exists(Path.Combine(dir, "X2.ANS")), 30);
+                doc.Load(Path.Combine(dir, "X2.ANS"));
+                Assert.Equal("Error", doc.SelectSingleNode("/responses/reply/response").InnerText);
             });
         }
     }

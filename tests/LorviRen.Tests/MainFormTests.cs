@@ -11,6 +11,12 @@ namespace LorviRen.Tests
     // L1: the program's start. Needs a display (xvfb-run).
     public class MainFormTests
     {
+        private class ProbeForm : frmEmbeddableForm
+        {
+            internal static Thread BuiltOn;
+            public ProbeForm(cGlobal global) { BuiltOn = Thread.CurrentThread; }
+        }
+
         private static readonly BlockingCollection<Action> ui_queue = new BlockingCollection<Action>();
         private static Thread ui_thread;
 
@@ -78,6 +84,12 @@ namespace LorviRen.Tests
 
                     Assert.Equal("LorviRen", main.lblProgramTitle.Text);
                     Assert.NotNull(main.Icon);
+
+                    // A screen is built on the UI thread that shows it, not on the builder's worker.
+                    main.Global.Available_Forms["FRMPROBE"] = typeof(ProbeForm);
+                    main.Global.ShowForm("FRMPROBE");
+                    PumpUntil(() => main.Global.Current_Embedded_Form_Name == "FRMPROBE");
+                    Assert.Same(Thread.CurrentThread, ProbeForm.BuiltOn);
                     main.Close();
                 }
             });

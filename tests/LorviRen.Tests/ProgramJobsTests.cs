@@ -97,6 +97,7 @@ namespace LorviRen.Tests
             {
                 using (var main = Start())
                 {
+                    Assert.Null(main.Global.Current_Site);    // no site chosen yet
                     main.Global.Login("plain", "Not#ThePass2024", true);
                     var error = Assert.IsType<frmMajorError>(main.pnlWorkspace.Controls[0]);
                     Assert.Equal("Unable to log into TaldeTo Gateway with the credentials you provided.", error.lblMessage.Text);
@@ -111,12 +112,6 @@ namespace LorviRen.Tests
                     Sites(main).Items[1].PerformClick();
                     Assert.Equal("Harbor Warehouse", main.lblSiteID.Text);
                     Assert.Equal(new[] { "2002", "3002", "2002" }, new[] { garrofen.SiteID, garrofen.PriceID, main.Global.Current_Site.siteid.ToString() });
-
-                    // A user without a default site gets "None" first, which sends site 0.
-                    main.Global.UserSettings.defaultsiteid = -1;
-                    main.Load_Sites_Menu("-1");
-                    Assert.Equal("None", Sites(main).Items[0].Text);
-                    Assert.Equal(new[] { "None", "0", "0" }, new[] { main.lblSiteID.Text, garrofen.SiteID, garrofen.PriceID });
 
                     string xml = File.ReadAllText(SettingsFile);
                     Assert.DoesNotContain("Plain#Pass2024", xml);
@@ -255,6 +250,9 @@ namespace LorviRen.Tests
                 using (var main = Start())
                 {
                     LogIn(main, "cafe", "Cafe#Pass20245");
+                    // A user without a default site gets "None" first, which sends site 0.
+                    Assert.Equal("None", Sites(main).Items[0].Text);
+                    Assert.Equal(new[] { "None", "0", "0" }, new[] { main.lblSiteID.Text, garrofen.SiteID, garrofen.PriceID });
 
                     Get<ToolStripMenuItem>(main, "optionsToolStripMenuItem").PerformClick();
                     ShowsUp(main, "FRMDLGOPTIONS");
@@ -305,11 +303,18 @@ namespace LorviRen.Tests
                     Action<string> type = s => { foreach (char c in s) Call(login, "OnKeyPress", new KeyPressEventArgs(c)); };
 
                     string shown = null;
-                    WhenShown(f => f.GetType().Name.Contains("MessageBox"), f => { shown = f.GetType().Name; f.Close(); });
+                    WhenShown(f => f.GetType().Name.Contains("MessageBox"), f =>
+                    {
+                        shown = string.Join("|", f.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Select(x => x.GetValue(f)).OfType<string>());
+                        f.Close();
+                    });
                     const string swipe = "%B4111111111111111^DOE/JOHN^2812101000000000?";
                     type(swipe);
                     Assert.Equal(swipe, main.Global.MagneticStripe);
                     PumpUntil(() => shown != null, 5);
+                    // The box shows the swipe with the card number masked.
+                    Assert.Contains("%BXXXXXXXXXXXX1111^DOE/JOHN^", shown);
+                    Assert.DoesNotContain("4111111111111111", shown);
                     Assert.Equal("", login.txtUsername.Text);
 
                     // "%" and anything but "B" is not a swipe: the keys go where they were typed.
