@@ -25,9 +25,9 @@ namespace LorviRen.Tests
         }
 
         /// <summary>
-        /// Logs in with AutoScan on and the given OutputFormat (and ExpDateFormat), drops the request file as NAME.REQ
-        /// into ReqPath (a lower-case folder), pumps until the answer file is there and hands the
-        /// folder and the import screen to check.
+        /// Logs in with AutoScan on and the given OutputFormat (and ExpDateFormat), drops the request
+        /// file as NAME.REQ into ReqPath (a lower-case folder), pumps until the answer file is there
+        /// and hands the folder and the import screen to check.
         /// </summary>
         private void Scan(string outputFormat, string name, string content, string answerFile, Action<string, frmImport> check, string expDateFormat = "0")
         {
