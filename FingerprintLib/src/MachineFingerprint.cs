@@ -158,9 +158,7 @@ namespace FingerprintLib
             byte[] inputBytes = Encoding.UTF8.GetBytes(fpString);
 
             SHA256Managed sha256 = new SHA256Managed();
-            byte[] hash = sha256.ComputeHash(inputBytes);
-
-            return hash;
+            return sha256.ComputeHash(inputBytes);
         }
 
         public string GetFingerprintSha256Hex(string Username)
@@ -205,7 +203,6 @@ namespace FingerprintLib
             // TaldeToUsername
 
             RdpClientInfo rdp = this.GetRdpClientInfo();
-            bool isRdp = rdp.IsRdp;
 
             StringBuilder builder = new StringBuilder();
 
@@ -221,7 +218,7 @@ namespace FingerprintLib
             this.AppendKeyValue(builder, "UserName", userName);
 
             // 3) RDP / console scope
-            if (isRdp == true)
+            if (rdp.IsRdp == true)
             {
                 this.AppendKeyValue(builder, "Scope", "RDP");
 
@@ -413,8 +410,7 @@ namespace FingerprintLib
                                         j = j + 1;
                                     }
 
-                                    string macText = mac.ToString();
-                                    list.Add(macText);
+                                    list.Add(mac.ToString());
                                 }
                             }
                         }
@@ -635,8 +631,7 @@ namespace FingerprintLib
                 string text = raw.ToString();
                 if (text == null) return string.Empty;
 
-                text = text.Trim();
-                return text;
+                return text.Trim();
             }
             catch
             {
@@ -732,8 +727,7 @@ namespace FingerprintLib
                 string text = Marshal.PtrToStringAnsi(pBuffer);
                 if (text == null) return string.Empty;
 
-                text = text.Trim();
-                return text;
+                return text.Trim();
             }
             catch
             {
@@ -772,9 +766,7 @@ namespace FingerprintLib
                 }
 
                 ushort protocolType = (ushort)Marshal.ReadInt16(pBuffer);
-                string text = protocolType.ToString();
-
-                return text;
+                return protocolType.ToString();
             }
             catch
             {
