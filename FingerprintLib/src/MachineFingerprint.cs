@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Management;
 using System.Net.NetworkInformation;
+using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Security.Principal;
 using System.Text;
@@ -804,15 +805,14 @@ namespace FingerprintLib
 
                 WTS_CLIENT_ADDRESS addr = (WTS_CLIENT_ADDRESS)Marshal.PtrToStructure(pBuffer, typeof(WTS_CLIENT_ADDRESS));
 
-                // 2 and 23 are the Windows AF_INET and AF_INET6 values. Any other family is kept
-                // as text, for example "AF_0", rather than dropped, so it still feeds the
-                // fingerprint.
-                if (addr.AddressFamily == 2)
+                // Any family other than IPv4 and IPv6 is kept as text, for example "AF_0", rather
+                // than dropped, so it still feeds the fingerprint.
+                if (addr.AddressFamily == (int)AddressFamily.InterNetwork)
                 {
                     return "IPv4";
                 }
 
-                if (addr.AddressFamily == 23)
+                if (addr.AddressFamily == (int)AddressFamily.InterNetworkV6)
                 {
                     return "IPv6";
                 }
