@@ -7,22 +7,22 @@ namespace TaldeTo
     {
         public static string GetEncodedLaunchUriValue(string uriString)
         {
-            int num = uriString.Contains("?") ? (uriString.IndexOf('?') + 1) : 0;
-            string[] array = uriString.Substring(num).Split('&');
-            foreach (string text in array)
+            int queryStart = uriString.Contains("?") ? (uriString.IndexOf('?') + 1) : 0;
+            string[] pairs = uriString.Substring(queryStart).Split('&');
+            foreach (string pair in pairs)
             {
-                if (text.StartsWith("encodedLaunchUri=", StringComparison.Ordinal))
+                if (pair.StartsWith("encodedLaunchUri=", StringComparison.Ordinal))
                 {
-                    // The text already starts with the prefix, so this only matches
+                    // The pair already starts with the prefix, so this only matches
                     // "encodedLaunchUri=" with nothing after it.
-                    if (("encodedLaunchUri=".Length >= text.Length))
+                    if (("encodedLaunchUri=".Length >= pair.Length))
                     {
                         return String.Empty;
                     }
-                    return Uri.UnescapeDataString(text.Substring("encodedLaunchUri=".Length));
+                    return Uri.UnescapeDataString(pair.Substring("encodedLaunchUri=".Length));
                 }
             }
-            return uriString.Substring(num);
+            return uriString.Substring(queryStart);
         }
 
         public static string GetURIProtocol(string uriString)
@@ -34,12 +34,12 @@ namespace TaldeTo
             {
                 text = text.Substring("/Protocol?encodedLaunchUri=".Length);
             }
-            int num = text.IndexOf(':');
-            if (-1 == num)
+            int colon = text.IndexOf(':');
+            if (-1 == colon)
             {
                 return string.Empty;
             }
-            return text.Substring(0, num);
+            return text.Substring(0, colon);
         }
 
         public static string GetURIAction(string uriString)
@@ -48,29 +48,29 @@ namespace TaldeTo
             {
                 return string.Empty;
             }
-            int num = uriString.IndexOf("://", StringComparison.Ordinal);
-            if (-1 != num)
+            int hostStart = uriString.IndexOf("://", StringComparison.Ordinal);
+            if (-1 != hostStart)
             {
-                num += "://".Length;
+                hostStart += "://".Length;
             }
             else
             {
-                num = 0;
+                hostStart = 0;
             }
             // This searches the whole string, query included, so any '/' in query values must stay
             // percent-encoded, as Uri.EscapeDataString leaves them.
-            int num2 = uriString.LastIndexOf('/');
-            if (num2 < num)
+            int lastSlash = uriString.LastIndexOf('/');
+            if (lastSlash < hostStart)
             {
-                num2 = num - 1;
+                lastSlash = hostStart - 1;
             }
-            int num3 = num2 + 1;
-            int num4 = uriString.IndexOf('?', num3);
-            if (num4 == -1)
+            int actionStart = lastSlash + 1;
+            int queryStart = uriString.IndexOf('?', actionStart);
+            if (queryStart == -1)
             {
-                return uriString.Substring(num3);
+                return uriString.Substring(actionStart);
             }
-            return uriString.Substring(num3, num4 - num3);
+            return uriString.Substring(actionStart, queryStart - actionStart);
         }
 
         /// <summary>
@@ -90,41 +90,41 @@ namespace TaldeTo
             int startIndex = uri.IndexOf('?') + 1;
             while (startIndex < length)
             {
-                int num3 = uri.IndexOf('&', startIndex);
-                if (-1 == num3)
+                int end = uri.IndexOf('&', startIndex);
+                if (-1 == end)
                 {
-                    num3 = length;
+                    end = length;
                 }
                 // Empty segments, as in "a=1&&b=2", are skipped.
-                if (num3 > startIndex)
+                if (end > startIndex)
                 {
-                    string str;
-                    string str2;
+                    string key;
+                    string value;
                     // The search is bounded to the current segment, and only the first '=' splits,
                     // so "k=a=b" gives the value "a=b".
-                    int num4 = uri.IndexOf('=', startIndex, num3 - startIndex);
+                    int equalsSign = uri.IndexOf('=', startIndex, end - startIndex);
                     // A key without '=' is kept with an empty value.
-                    if (-1 == num4)
+                    if (-1 == equalsSign)
                     {
                         // Uri.UnescapeDataString decodes %XX only, so '+' stays a plus and does
                         // not become a space.
-                        str = Uri.UnescapeDataString(uri.Substring(startIndex, num3 - startIndex));
-                        str2 = string.Empty;
+                        key = Uri.UnescapeDataString(uri.Substring(startIndex, end - startIndex));
+                        value = string.Empty;
                     }
                     else
                     {
-                        str = Uri.UnescapeDataString(uri.Substring(startIndex, num4 - startIndex));
-                        str2 = Uri.UnescapeDataString(uri.Substring(num4 + 1, (num3 - num4) - 1));
+                        key = Uri.UnescapeDataString(uri.Substring(startIndex, equalsSign - startIndex));
+                        value = Uri.UnescapeDataString(uri.Substring(equalsSign + 1, (end - equalsSign) - 1));
                     }
                     // Keys are compared case-sensitively and the first occurrence of a key wins;
                     // later duplicates are dropped.
-                    if (!kvps.ContainsKey(str))
+                    if (!kvps.ContainsKey(key))
                     {
-                        kvps.Add(str, str2);
+                        kvps.Add(key, value);
                     }
                 }
                 // Past the last pair this becomes length + 1, which ends the loop.
-                startIndex = num3 + 1;
+                startIndex = end + 1;
             }
             return kvps;
         }
@@ -265,15 +265,15 @@ namespace TaldeTo
                 // The '?' is put back because ParseQueryString only reads what follows a '?'.
                 this.queryString = ParseQueryString("?" + uriString);
 
-                string tmp;
-                if (this.queryString.TryGetValue("x-success", out tmp))
+                string value;
+                if (this.queryString.TryGetValue("x-success", out value))
                 {
-                    this.xSuccess = tmp;
+                    this.xSuccess = value;
                 }
 
-                if (this.queryString.TryGetValue("x-source", out tmp))
+                if (this.queryString.TryGetValue("x-source", out value))
                 {
-                    this.xSource = tmp;
+                    this.xSource = value;
                 }
             }
         }
