@@ -175,9 +175,7 @@ namespace TaldeTo
             }
 
             // Throws UriFormatException if the assembled text is not a valid absolute URI.
-            var uri = new Uri(uriStr);
-
-            return uri;
+            return new Uri(uriStr);
         }
 
         /// <summary>
@@ -207,9 +205,7 @@ namespace TaldeTo
                 }
             }
 
-            var uri = new Uri(uriStr);
-
-            return uri;
+            return new Uri(uriStr);
         }
 
         /**
@@ -297,8 +293,7 @@ namespace TaldeTo
 
             public string Serialize()
             {
-                var str = Utility.ReflectGet(this);
-                return str;
+                return Utility.ReflectGet(this);
             }
 
             // Your TaldeTo Username
@@ -358,8 +353,7 @@ namespace TaldeTo
 
             public string Serialize()
             {
-                var str = Utility.ReflectGet(this);
-                return str;
+                return Utility.ReflectGet(this);
             }
 
             /// <summary>
@@ -454,8 +448,7 @@ namespace TaldeTo
             /// </summary>
             public string Serialize()
             {
-                var str = Utility.ReflectGet(this);
-                return str;
+                return Utility.ReflectGet(this);
             }
             // “1” or “0” Verbose debug output on TaldeTo’s processing information.
             public string cfg_debug { get; set; } = "0";
