@@ -416,7 +416,7 @@ namespace TaldeTo
 		/// </summary>
 		public string ToXML()
 			{
-				string XML = new StringBuilder(4096)
+				return new StringBuilder(4096)
 				.Append("<ProcessTransactionRequest>")
 				.AppendXml("username", this.username, true)
 				.AppendXml("password", this.password, true)
@@ -528,8 +528,6 @@ namespace TaldeTo
 
 				.Append("</ProcessTransactionRequest>")
 				.ToString();
-
-				return XML;
 			}
 
 			/// <summary>
@@ -660,7 +658,7 @@ namespace TaldeTo
 				// Some wire tag names differ from ToXML: "ver" here versus "version" there, and
 				// "client_transref" versus "clienttransref". Change the two methods separately,
 				// not in lockstep.
-				string s = new StringBuilder(4096)
+				return new StringBuilder(4096)
 				.Append("username=")
 				.AppendUrlEnc(username)
 				.Append("&password=")
@@ -778,8 +776,6 @@ namespace TaldeTo
 				.Append("</request>")
 				.ToString()))
 				.ToString();
-
-				return s;
 			}
 		}
 
@@ -839,7 +835,7 @@ namespace TaldeTo
 			/// </summary>
 			public string Serialize()
 			{
-				string s = new StringBuilder(128)
+				return new StringBuilder(128)
 				.Append("username=")
 				.AppendUrlEnc(this.username)
 				.Append("&password=")
@@ -854,8 +850,6 @@ namespace TaldeTo
 				.Append("&checks=")
 				.AppendUrlEnc(this.checks ? "true" : "false")
 				.ToString();
-
-				return s;
 			}
 		}
 
@@ -886,7 +880,7 @@ namespace TaldeTo
 			/// </summary>
 			public string Serialize()
 			{
-				string s = new StringBuilder(128)
+				return new StringBuilder(128)
 				.Append("username=")
 				.AppendUrlEnc(this.username)
 				.Append("&password=")
@@ -899,8 +893,6 @@ namespace TaldeTo
 				.AppendUrlEnc(this.emvtags)
 
 				.ToString();
-
-				return s;
 			}
 		}
 
@@ -950,7 +942,7 @@ namespace TaldeTo
 
 			public string Serialize()
 			{
-				string s = new StringBuilder(256)
+				return new StringBuilder(256)
 				.Append("username=")
 				.AppendUrlEnc(this.username)
 				.Append("&password=")
@@ -987,8 +979,6 @@ namespace TaldeTo
 				.AppendUrlEnc(this.b2b)
 
 				.ToString();
-
-				return s;
 			}
 		}
 
@@ -1038,7 +1028,7 @@ namespace TaldeTo
 
 			public string Serialize()
 			{
-				string s = new StringBuilder(256)
+				return new StringBuilder(256)
 				.Append("username=")
 				.AppendUrlEnc(this.username)
 				.Append("&password=")
@@ -1076,8 +1066,6 @@ namespace TaldeTo
 				.AppendUrlEnc(this.pin)
 
 				.ToString();
-
-				return s;
 			}
 		}
 
@@ -1119,7 +1107,7 @@ namespace TaldeTo
 			/// </summary>
 			public string Serialize()
 			{
-				string s = new StringBuilder(256)
+				return new StringBuilder(256)
 				.Append("username=")
 				.AppendUrlEnc(this.username)
 				.Append("&password=")
@@ -1146,8 +1134,6 @@ namespace TaldeTo
 				.AppendUrlEnc(this.transtype)
 
 				.ToString();
-
-				return s;
 			}
 		}
 
@@ -1186,7 +1172,7 @@ namespace TaldeTo
 			/// </summary>
 			public string Serialize()
 			{
-				string s = new StringBuilder(256)
+				return new StringBuilder(256)
 				.Append("username=")
 				.AppendUrlEnc(this.username)
 				.Append("&password=")
@@ -1210,8 +1196,6 @@ namespace TaldeTo
 				.AppendUrlEnc(this.encryption_type)
 
 				.ToString();
-
-				return s;
 			}
 		}
 
