@@ -150,14 +150,14 @@ namespace TaldeTo
                 return new GetExtraReply() { response = "Fail", responsecode = "1", description = "statsURL is not set." };
             }
             string url = statsURL + GET_EXTRA_BASE_URL;
-            Http h = new Http(Proxy, new Uri(url));
-            h.AddVersionHeader = AddVersionHeader;
+            Http http = new Http(Proxy, new Uri(url));
+            http.AddVersionHeader = AddVersionHeader;
             string httppostbody = request.Serialize();
             // A timeout of 0 is treated as the 60 default.
-            Http.IResponse hr = await h.PostAsync(url, httppostbody, "application/x-www-form-urlencoded", timeout: (timeout != 0 ? timeout : 60)).ConfigureAwait(false);
+            Http.IResponse httpResponse = await http.PostAsync(url, httppostbody, "application/x-www-form-urlencoded", timeout: (timeout != 0 ? timeout : 60)).ConfigureAwait(false);
             // The false flag and debug setting decide whether send and receive traces are kept in
             // the reply.
-            return new GetExtraReply(new HttpPostReply(url, httppostbody, hr, false), debug);
+            return new GetExtraReply(new HttpPostReply(url, httppostbody, httpResponse, false), debug);
         }
 
         /// <summary>
@@ -172,12 +172,12 @@ namespace TaldeTo
             {
                 return new GetExtraReply() { response = "Fail", responsecode = "1", description = "HttpClient BaseAddress is not set." };
             }
-            Http h = new Http(null, null);
-            h.AddVersionHeader = AddVersionHeader;
+            Http http = new Http(null, null);
+            http.AddVersionHeader = AddVersionHeader;
             string httppostbody = request.Serialize();
-            Http.IResponse hr = await h.PostAsync(httpClient, GET_EXTRA_BASE_URL, httppostbody, "application/x-www-form-urlencoded", timeout: (timeout != 0 ? timeout : 60)).ConfigureAwait(false);
+            Http.IResponse httpResponse = await http.PostAsync(httpClient, GET_EXTRA_BASE_URL, httppostbody, "application/x-www-form-urlencoded", timeout: (timeout != 0 ? timeout : 60)).ConfigureAwait(false);
             // Rebuilds the full URL only to report it in responseurl.
-            return new GetExtraReply(new HttpPostReply(new Uri(httpClient.BaseAddress, GET_EXTRA_BASE_URL).ToString(), httppostbody, hr, false), debug);
+            return new GetExtraReply(new HttpPostReply(new Uri(httpClient.BaseAddress, GET_EXTRA_BASE_URL).ToString(), httppostbody, httpResponse, false), debug);
         }
 
         public SetExtraReply SetExtra(SetExtraRequest request, int timeout = 60)
@@ -193,12 +193,12 @@ namespace TaldeTo
                 return new SetExtraReply() { response = "Fail", responsecode = "1", description = "statsURL is not set." };
             }
             string url = statsURL + SET_EXTRA_BASE_URL;
-            Http h = new Http(Proxy, new Uri(url));
-            h.AddVersionHeader = AddVersionHeader;
+            Http http = new Http(Proxy, new Uri(url));
+            http.AddVersionHeader = AddVersionHeader;
             string httppostbody = request.Serialize();
             // A timeout of 0 is treated as the 60 default.
-            Http.IResponse hr = await h.PostAsync(url, httppostbody, "application/x-www-form-urlencoded", timeout: (timeout != 0 ? timeout : 60)).ConfigureAwait(false);
-            return new SetExtraReply(new HttpPostReply(url, httppostbody, hr, false), debug);
+            Http.IResponse httpResponse = await http.PostAsync(url, httppostbody, "application/x-www-form-urlencoded", timeout: (timeout != 0 ? timeout : 60)).ConfigureAwait(false);
+            return new SetExtraReply(new HttpPostReply(url, httppostbody, httpResponse, false), debug);
         }
 
         /// <summary>
@@ -211,12 +211,12 @@ namespace TaldeTo
             {
                 return new SetExtraReply() { response = "Fail", responsecode = "1", description = "HttpClient BaseAddress is not set." };
             }
-            Http h = new Http(null, null);
-            h.AddVersionHeader = AddVersionHeader;
+            Http http = new Http(null, null);
+            http.AddVersionHeader = AddVersionHeader;
             string httppostbody = request.Serialize();
-            Http.IResponse hr = await h.PostAsync(httpClient, SET_EXTRA_BASE_URL, httppostbody, "application/x-www-form-urlencoded", timeout: (timeout != 0 ? timeout : 60)).ConfigureAwait(false);
+            Http.IResponse httpResponse = await http.PostAsync(httpClient, SET_EXTRA_BASE_URL, httppostbody, "application/x-www-form-urlencoded", timeout: (timeout != 0 ? timeout : 60)).ConfigureAwait(false);
             // Rebuilds the full URL only to report it in responseurl.
-            return new SetExtraReply(new HttpPostReply(new Uri(httpClient.BaseAddress, SET_EXTRA_BASE_URL).ToString(), httppostbody, hr, false), debug);
+            return new SetExtraReply(new HttpPostReply(new Uri(httpClient.BaseAddress, SET_EXTRA_BASE_URL).ToString(), httppostbody, httpResponse, false), debug);
         }
 
         public class GetExtraRequest
@@ -288,14 +288,14 @@ namespace TaldeTo
             internal GetExtraReply(HttpPostReply httpReply, bool isDebug)
             {
                 // Read before the success check, so debug traces are kept even on failure.
-                String rd = httpReply.recvdata;
-                String dataBlock = Utility.XMLExtract(rd, "datablock", false, false);
+                String body = httpReply.recvdata;
+                String dataBlock = Utility.XMLExtract(body, "datablock", false, false);
                 response = httpReply.response;
                 responsecode = httpReply.responsecode;
                 description = httpReply.description;
                 responseurl = httpReply.responseurl;
                 senddata = (isDebug ? httpReply.senddata : "");
-                recvdata = (isDebug ? rd : "");
+                recvdata = (isDebug ? body : "");
                 userfields = new Dictionary<string, string>();
                 extrakey = "";
                 // Any response containing "Success" in any case counts; on failure only the status
@@ -363,14 +363,14 @@ namespace TaldeTo
 
             internal SetExtraReply(HttpPostReply httpReply, bool isDebug)
             {
-                String rd = httpReply.recvdata;
-                String dataBlock = Utility.XMLExtract(rd, "datablock", false, false);
+                String body = httpReply.recvdata;
+                String dataBlock = Utility.XMLExtract(body, "datablock", false, false);
                 response = httpReply.response;
                 responsecode = httpReply.responsecode;
                 description = httpReply.description;
                 responseurl = httpReply.responseurl;
                 senddata = (isDebug ? httpReply.senddata : "");
-                recvdata = (isDebug ? rd : "");
+                recvdata = (isDebug ? body : "");
                 // Contains-match on "Success"; on failure extraid stays 0.
                 if (httpReply.response == null || httpReply.response.IndexOf("Success", StringComparison.OrdinalIgnoreCase) == -1)
                 {
