@@ -628,11 +628,11 @@ namespace TaldeTo
 			/// <summary>
 			/// A null source gives empty fields.
 			/// </summary>
-			public Client(Client site)
+			public Client(Client client)
 			{
-				if (site == null) { Clear(); return; }
-				clientid = site.clientid;
-				company = site.company;
+				if (client == null) { Clear(); return; }
+				clientid = client.clientid;
+				company = client.company;
 			}
 
 			public void Clear()
@@ -1107,7 +1107,7 @@ namespace TaldeTo
 				if (string.IsNullOrEmpty(xml)) { return list; }
 				try
 				{
-					foreach (var siteXml in Utility.GetXmlTagValues(xml, "client")) { list.Add(new Client(siteXml)); }
+					foreach (var clientXml in Utility.GetXmlTagValues(xml, "client")) { list.Add(new Client(clientXml)); }
 				}
 				catch { }
 				return list;
