@@ -431,17 +431,17 @@ namespace TaldeTo
         /// </summary>
         public static string Dictionary2PipeDelimitedMatchedPairs(Dictionary<string, string> src)
         {
-            var barf = new StringBuilder();
+            var sb = new StringBuilder();
             // Nothing is escaped, so a key or value that contains a pipe or equals sign cannot be
             // read back by PipeDelimitedMatchedPairs2Dictionary.
             foreach (KeyValuePair<string, string> data in src)
             {
-                if (barf.Length > 0) barf.Append('|');
-                barf.Append(data.Key);
-                barf.Append('=');
-                barf.Append(data.Value);
+                if (sb.Length > 0) sb.Append('|');
+                sb.Append(data.Key);
+                sb.Append('=');
+                sb.Append(data.Value);
             }
-            return barf.ToString();
+            return sb.ToString();
         }
 
         /// <summary>
@@ -949,20 +949,20 @@ namespace TaldeTo
 
         private static void CopyFields(Type type, object source, object target)
         {
-            foreach (var prop in type.GetFields())
+            foreach (var field in type.GetFields())
             {
-                var fieldType = prop.FieldType;
-                var sourceValue = prop.GetValue(source);
+                var fieldType = field.FieldType;
+                var sourceValue = field.GetValue(source);
 
                 // If the field is a primitive type directly copy the field
                 if (fieldType.IsValueType || fieldType == typeof(string) || sourceValue == null)
                 {
-                    prop.SetValue(target, sourceValue);
+                    field.SetValue(target, sourceValue);
                 }
                 else
                 {
                     // Else, recursively copy the properties
-                    var targetValue = prop.GetValue(target);
+                    var targetValue = field.GetValue(target);
                     // If the target field is null, that nested object is left null and not
                     // created.
                     if (targetValue != null)
