@@ -1546,8 +1546,7 @@ namespace TaldeTo
 			{
 				// This expects a "currencies" wrapper element and hands only its inner text on for
 				// parsing.
-				string extracted = Utility.XMLExtract(xml, "currencies", false, false);
-				DeserializeCurrencies(extracted);
+				DeserializeCurrencies(Utility.XMLExtract(xml, "currencies", false, false));
 			}
 			/// <summary>
 			/// The list is cleared first, so a null or empty input leaves it empty. Any exception
