@@ -145,7 +145,7 @@ namespace TaldeTo
             recvdata = httpResponse?.Content;
             senddata = postBody;
             postfailed = true;
-            postexception = httpResponse?.Exception?.ToString() ?? null;
+            postexception = httpResponse?.Exception?.ToString();
         }
 
         private static Image GetImageFromBytes(byte[] imageBytes, int depth)

@@ -96,7 +96,7 @@ namespace TaldeTo
             recvdata        = postResponse.Content;
             senddata        = postBody;
             postfailed      = true;
-            postexception   = postResponse.Exception?.ToString() ?? null;
+            postexception   = postResponse.Exception?.ToString();
         }
 
         public void Clear()
