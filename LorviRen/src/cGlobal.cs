@@ -224,10 +224,10 @@ namespace LorviRen
         /// </summary>
         private string MakeValidSecurity(string username)  //Make the 2Fa Remember Me string that identifies the computer/user combo.
         {
-            FingerprintLib.MachineFingerprint F = new FingerprintLib.MachineFingerprint();
+            FingerprintLib.MachineFingerprint fingerprint = new FingerprintLib.MachineFingerprint();
 
             //fingerprint of the machine combined with the user
-            string ValidSecurity = F.GetFingerprintSha256Hex(username);
+            string ValidSecurity = fingerprint.GetFingerprintSha256Hex(username);
 
             return ValidSecurity;
         }
