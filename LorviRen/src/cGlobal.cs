@@ -580,7 +580,7 @@ namespace LorviRen
                 // The main form can veto the switch; when it does, the current screen stays.
                 if (MainForm.OnEmbeddedFormChange(Current_Embedded_Form_Name, new_Embedded_Form_Name))
                 {
-                    this.Embed(frm: (frmEmbeddableForm)this.Instantiated_Forms[this.new_Embedded_Form_Name]);
+                    this.Embed(frm: this.Instantiated_Forms[this.new_Embedded_Form_Name]);
                     // Going from any screen other than login to the login screen counts as logging
                     // out, and all session data is cleared.
                     if (Current_Embedded_Form_Name != ""
@@ -625,7 +625,7 @@ namespace LorviRen
             {
                 // The please-wait screen shows while the form is built; if the worker is busy, the
                 // request is dropped and only the name is updated.
-                this.Embed(frm: (frmEmbeddableForm)this.Instantiated_Forms["FRMPLEASEWAIT"]);
+                this.Embed(frm: this.Instantiated_Forms["FRMPLEASEWAIT"]);
 
                 if (!this.workerFormBuilder.IsBusy)
                 {
@@ -634,7 +634,7 @@ namespace LorviRen
             }
             else
             {
-                this.show_embedded_form(sender: (object)null, e: (RunWorkerCompletedEventArgs)null);
+                this.show_embedded_form(sender: null, e: null);
             }
         }
 
