@@ -8,16 +8,17 @@ namespace LorviRen
     {
         public int Iconic_Width;
         public int Textual_Width;
-        public int Utility;
+        public int Proposed_Width;
 
         /// <summary>
-        /// Utility starts at the textual width, the width the item has when it shows its text.
+        /// Proposed_Width starts at the textual width, the width the item has when it shows its
+        /// text.
         /// </summary>
         public cMenuWidth(int iconic_width, int textual_width)
         {
             Iconic_Width = iconic_width;
             Textual_Width = textual_width;
-            Utility = textual_width;
+            Proposed_Width = textual_width;
         }
     }
 }

@@ -259,7 +259,7 @@ namespace LorviRen
 
             foreach (var mw in menu_widths.Values)
             {
-                width += mw.Utility;
+                width += mw.Proposed_Width;
 
             }
 
@@ -282,7 +282,7 @@ namespace LorviRen
             foreach (var mw in menu_widths.Values)
             {
                 textual_width += mw.Textual_Width;
-                mw.Utility = mw.Textual_Width;
+                mw.Proposed_Width = mw.Textual_Width;
             }
 
             if (textual_width + 166 < frame_width) //buttons in textual mode: approximately 166
@@ -316,7 +316,7 @@ namespace LorviRen
 
                         if (Proposed_Menu_Width() + 56 > frame_width)
                         {
-                            menu_widths[index].Utility = menu_widths[index].Iconic_Width;
+                            menu_widths[index].Proposed_Width = menu_widths[index].Iconic_Width;
                         }
 
                     }
@@ -324,7 +324,7 @@ namespace LorviRen
                     for (int x = 0; x < mnuMain.Items.Count; x++)
                     {
 
-                        if (menu_widths[x].Utility == menu_widths[x].Iconic_Width)
+                        if (menu_widths[x].Proposed_Width == menu_widths[x].Iconic_Width)
                         {
                             mnuMain.Items[x].DisplayStyle = ToolStripItemDisplayStyle.Image;
 
