@@ -37,7 +37,7 @@ namespace LorviRen
             this.txtNew = new System.Windows.Forms.TextBox();
             this.lblNew = new System.Windows.Forms.Label();
             this.rowOld = new System.Windows.Forms.Panel();
-            this.pnlOldLeft = new System.Windows.Forms.Panel();
+            this.pnlOldRight = new System.Windows.Forms.Panel();
             this.txtOld = new System.Windows.Forms.TextBox();
             this.lblOld = new System.Windows.Forms.Label();
             this.pnlButtons = new System.Windows.Forms.Panel();
@@ -58,7 +58,7 @@ namespace LorviRen
             this.rowNew.SuspendLayout();
             this.pnlNewRight.SuspendLayout();
             this.rowOld.SuspendLayout();
-            this.pnlOldLeft.SuspendLayout();
+            this.pnlOldRight.SuspendLayout();
             this.pnlButtons.SuspendLayout();
             this.pnlButtonsLeft.SuspendLayout();
             this.pnlButtonsRight.SuspendLayout();
@@ -286,7 +286,7 @@ namespace LorviRen
             // 
             // rowOld
             // 
-            this.rowOld.Controls.Add(this.pnlOldLeft);
+            this.rowOld.Controls.Add(this.pnlOldRight);
             this.rowOld.Controls.Add(this.lblOld);
             this.rowOld.Dock = System.Windows.Forms.DockStyle.Top;
             this.rowOld.Location = new System.Drawing.Point(0, 3);
@@ -294,16 +294,16 @@ namespace LorviRen
             this.rowOld.Size = new System.Drawing.Size(493, 30);
             this.rowOld.TabIndex = 0;
             // 
-            // pnlOldLeft
+            // pnlOldRight
             // 
-            this.pnlOldLeft.Controls.Add(this.txtOld);
-            this.pnlOldLeft.Dock = System.Windows.Forms.DockStyle.Right;
-            this.pnlOldLeft.Location = new System.Drawing.Point(151, 0);
-            this.pnlOldLeft.Margin = new System.Windows.Forms.Padding(0);
-            this.pnlOldLeft.Name = "pnlOldLeft";
-            this.pnlOldLeft.Padding = new System.Windows.Forms.Padding(0, 5, 0, 0);
-            this.pnlOldLeft.Size = new System.Drawing.Size(342, 30);
-            this.pnlOldLeft.TabIndex = 2;
+            this.pnlOldRight.Controls.Add(this.txtOld);
+            this.pnlOldRight.Dock = System.Windows.Forms.DockStyle.Right;
+            this.pnlOldRight.Location = new System.Drawing.Point(151, 0);
+            this.pnlOldRight.Margin = new System.Windows.Forms.Padding(0);
+            this.pnlOldRight.Name = "pnlOldRight";
+            this.pnlOldRight.Padding = new System.Windows.Forms.Padding(0, 5, 0, 0);
+            this.pnlOldRight.Size = new System.Drawing.Size(342, 30);
+            this.pnlOldRight.TabIndex = 2;
             // 
             // txtOld
             // 
@@ -420,8 +420,8 @@ namespace LorviRen
             this.pnlNewRight.ResumeLayout(false);
             this.pnlNewRight.PerformLayout();
             this.rowOld.ResumeLayout(false);
-            this.pnlOldLeft.ResumeLayout(false);
-            this.pnlOldLeft.PerformLayout();
+            this.pnlOldRight.ResumeLayout(false);
+            this.pnlOldRight.PerformLayout();
             this.pnlButtons.ResumeLayout(false);
             this.pnlButtonsLeft.ResumeLayout(false);
             this.pnlButtonsRight.ResumeLayout(false);
@@ -446,7 +446,7 @@ namespace LorviRen
         private System.Windows.Forms.TextBox txtNew;
         private System.Windows.Forms.Label lblNew;
         private System.Windows.Forms.Panel rowOld;
-        private System.Windows.Forms.Panel pnlOldLeft;
+        private System.Windows.Forms.Panel pnlOldRight;
         private System.Windows.Forms.TextBox txtOld;
         private System.Windows.Forms.Label lblOld;
         private System.Windows.Forms.Panel pnlButtons;
