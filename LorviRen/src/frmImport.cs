@@ -1105,14 +1105,14 @@ namespace LorviRen
                 MessageBox.Show("Request file missing <requests> tag!"); return;
             }
             AmRunning = true;
-            int timestamp = 0;
+            int records_processed = 0;
             foreach (XmlNode root_node in root_nodes)
             {
                 if (root_node != null)
                 {
                     string inxmlwrap = "<request>" + root_node.InnerXml.ToString() + "</request>";
-                    timestamp++;
-                    lblStatus.Text = "Processing " + timestamp.ToString() + " of " + XMLRecordsRead.ToString();
+                    records_processed++;
+                    lblStatus.Text = "Processing " + records_processed.ToString() + " of " + XMLRecordsRead.ToString();
                     string response = PostSlimCDXMLData(usern, pass, inxmlwrap);
                     XmlDocument doctemp = new XmlDocument();
                     try
@@ -1149,7 +1149,7 @@ namespace LorviRen
                 Application.DoEvents();
             }
             AmRunning = false;
-            lblStatus.Text = "Done!   -  " + (timestamp).ToString() + " records processed.";
+            lblStatus.Text = "Done!   -  " + (records_processed).ToString() + " records processed.";
             results_file.WriteLine(eoutxmlwrap);
             fs.Close();
             fs.Dispose();
