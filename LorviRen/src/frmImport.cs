@@ -1192,7 +1192,7 @@ namespace LorviRen
             string amount = "";
             string zip = "";
             string address = "";
-            string avs_address = "";
+            string request_authcode = "";
             string trackdata = "";
             string cvv2 = "";
 
@@ -1540,7 +1540,7 @@ namespace LorviRen
                     amount = "";
                     address = "";
                     zip = "";
-                    avs_address = "";
+                    request_authcode = "";
                     cvv2 = "";
                     expmonth = "";
                     expyear = "";
@@ -1916,7 +1916,7 @@ namespace LorviRen
 
                         if (n2 > 8)
                         {
-                            avs_address = data2[8];
+                            request_authcode = data2[8];
                         }
 
                         if (n2 > 9)
@@ -2047,7 +2047,7 @@ namespace LorviRen
                                 transtype = "SALE";
                                 // A ninth field makes the sale offline. That field is passed to
                                 // TaldeToPost in its authcode position.
-                                if (avs_address != "")
+                                if (request_authcode != "")
                                 {
                                     transtype = "OFFLINE";
                                 }
@@ -2059,7 +2059,7 @@ namespace LorviRen
                             else if (transcode == "CA" || transcode == "C4" || transcode == "C6")
                             {
                                 transtype = "AUTH";
-                                if (avs_address != "")
+                                if (request_authcode != "")
                                 {
                                     transtype = "OFFLINEAUTH";
                                 }
@@ -2077,12 +2077,12 @@ namespace LorviRen
                                 transtype = "FORCE";
                                 // For a force with no address, a lone zip value is taken as the
                                 // approval code, so the force is sent offline.
-                                if (avs_address == "" && address == "" && zip != "")
+                                if (request_authcode == "" && address == "" && zip != "")
                                 {
-                                    avs_address = zip;
+                                    request_authcode = zip;
                                     zip = "";
                                 }
-                                if (avs_address != "")
+                                if (request_authcode != "")
                                 {
                                     transtype = "OFFLINEFORCE";
                                 }
@@ -2115,7 +2115,7 @@ namespace LorviRen
                             }
                             if (siteid_unsupported == false && transtype != "")
                             {
-                                x = TaldeToPost(transtype, clerk, invoice, card, expdate, string.Format(string.Format("{0:0.00}", amount)), zip, address, avs_address, trackdata, cvv2);
+                                x = TaldeToPost(transtype, clerk, invoice, card, expdate, string.Format(string.Format("{0:0.00}", amount)), zip, address, request_authcode, trackdata, cvv2);
                                 approveddata = parse_results(x);
                             }
                             else if (transcode == "" || (transcode != "BT" && transcode != "ST" && transcode != "SP"))
