@@ -1203,7 +1203,7 @@ namespace LorviRen
             string[] data = null;
             string[] data2 = null;
             string line = "";
-            string x = "";
+            string reply = "";
             double summary_total_sales;
             double summary_total_refunds;
             int summary_total_salescount;
@@ -1546,7 +1546,7 @@ namespace LorviRen
                     expyear = "";
                     trackdata = "";
                     siteid_unsupported = false;
-                    x = "";
+                    reply = "";
                     // The extended format reads up to 32 columns by position into taldeto_b. Every
                     // field is cleared first so an empty column never keeps a value from the
                     // previous line.
@@ -1824,10 +1824,10 @@ namespace LorviRen
                             taldeto_bo.approved = "E";
                             taldeto_bo.declinereason = "SiteID not found";
                             taldeto_bo.authcode = taldeto_bo.declinereason;
-                            x = "\"E*SITE_NOT_FOUND\",\"XXX\",\"0\",\"0\"";
+                            reply = "\"E*SITE_NOT_FOUND\",\"XXX\",\"0\",\"0\"";
                             taldeto_bo.recordid = taldeto_b.recordid;
                             taldeto_bo.client_transref = taldeto_b.client_transref;
-                            x = parse_results_batchformat(x, taldeto_bo);
+                            reply = parse_results_batchformat(reply, taldeto_bo);
                             if (autoscan == "0")
                             {
                                 MessageBox.Show("Site not found:" + taldeto_b.SiteID);
@@ -1835,7 +1835,7 @@ namespace LorviRen
                         }
                         else
                         {
-                            x = PostGarroFenData(taldeto_b, taldeto_bo);
+                            reply = PostGarroFenData(taldeto_b, taldeto_bo);
                         }
                         approved = taldeto_bo.approved;
                         invoice = taldeto_b.client_transref;
@@ -2024,10 +2024,10 @@ namespace LorviRen
                             }
                             if (errmsgs != "") { errmsgs = errmsgs + "\r\n"; }
                             errmsgs = errmsgs + "Unsupported siteid, line " + (n1 + 1).ToString() + ", siteid:" + temptok;
-                            x = "\"NSITE_NOT_FOUND:" + temptok + "\"";
+                            reply = "\"NSITE_NOT_FOUND:" + temptok + "\"";
                             // The on-screen log is capped at 65535 characters by keeping only the
                             // newest text.
-                            outputline = REQ.Text + line + "\r\n" + x + "\r\n";
+                            outputline = REQ.Text + line + "\r\n" + reply + "\r\n";
                             if (outputline.Length > 65535)
                             {
                                 REQ.Text = garrofen.VB6Right(outputline, 65535);
@@ -2115,16 +2115,16 @@ namespace LorviRen
                             }
                             if (siteid_unsupported == false && transtype != "")
                             {
-                                x = TaldeToPost(transtype, clerk, invoice, card, expdate, string.Format(string.Format("{0:0.00}", amount)), zip, address, request_authcode, trackdata, cvv2);
-                                approveddata = parse_results(x);
+                                reply = TaldeToPost(transtype, clerk, invoice, card, expdate, string.Format(string.Format("{0:0.00}", amount)), zip, address, request_authcode, trackdata, cvv2);
+                                approveddata = parse_results(reply);
                             }
                             else if (transcode == "" || (transcode != "BT" && transcode != "ST" && transcode != "SP"))
                             {
-                                if (x == "")
+                                if (reply == "")
                                 {
-                                    x = "\"E*UNKNOWN_TRANSTYPE\",\"XXX\",\"0\",\"0\"";
+                                    reply = "\"E*UNKNOWN_TRANSTYPE\",\"XXX\",\"0\",\"0\"";
                                 }
-                                approveddata = parse_results(x);
+                                approveddata = parse_results(reply);
                             }
                         }
                     }
@@ -2215,7 +2215,7 @@ namespace LorviRen
                             summary_total_other += garrofen.SafeDouble("0" + amount);
                             summary_total_othercount++;
                         }
-                        outputline = REQ.Text + line + "\r\n" + x + "\r\n";
+                        outputline = REQ.Text + line + "\r\n" + reply + "\r\n";
                         if (outputline.Length > 65535)
                         {
                             REQ.Text = garrofen.VB6Right(outputline, 65535);
@@ -2246,25 +2246,25 @@ namespace LorviRen
                         // unwrapped, a trailing control character is dropped, its first letter
                         // becomes the status and the text from the third character onward becomes
                         // the message.
-                        x = TaldeToCloseBatch();
+                        reply = TaldeToCloseBatch();
                         temp_count = 0;
                         approved = "N";
-                        report_line = format_report(approved, "", "BATCH", summary_batch.ToString("C"), "", "", "", "", "", "", x, "");
-                        n3 = x.ToLower().IndexOf("<datablock>");
+                        report_line = format_report(approved, "", "BATCH", summary_batch.ToString("C"), "", "", "", "", "", "", reply, "");
+                        n3 = reply.ToLower().IndexOf("<datablock>");
                         if (n3 > -1)
                         {
                             n3 += "<datablock>".Length;
-                            n4 = x.ToLower().IndexOf("</datablock>");
+                            n4 = reply.ToLower().IndexOf("</datablock>");
                             if (n4 > -1)
                             {
-                                x = garrofen.VB6Mid(x, n3 + 1, n4 - n3);
-                                if (string.Compare(garrofen.VB6Right(x, 1), " ") < 0)
+                                reply = garrofen.VB6Mid(reply, n3 + 1, n4 - n3);
+                                if (string.Compare(garrofen.VB6Right(reply, 1), " ") < 0)
                                 {
-                                    x = garrofen.VB6Left(x, x.Length - 1);
+                                    reply = garrofen.VB6Left(reply, reply.Length - 1);
                                 }
                             }
-                            approved = garrofen.VB6Left(x, 1);
-                            authcode = garrofen.VB6Right(x, x.Length - 2);
+                            approved = garrofen.VB6Left(reply, 1);
+                            authcode = garrofen.VB6Right(reply, reply.Length - 2);
                         }
 
                         if (outputformat == "Y" || outputformat == "B")
@@ -2297,7 +2297,7 @@ namespace LorviRen
                         summary_batch_sales = 0;
                         summary_batch_refunds = 0;
                         summary_batch = 0;
-                        outputline = REQ.Text + line + "\r\n" + x + "\r\n";
+                        outputline = REQ.Text + line + "\r\n" + reply + "\r\n";
                         REQ.Text = outputline;
                         REQ.SelectAll();
                     }
