@@ -1244,7 +1244,7 @@ namespace LorviRen
             GarroFenOutput taldeto_bo = new GarroFenOutput();
             string approveddata = "";
             int i2;
-            int tl = 0;
+            int site_found = 0;
             string outfile;
             string outfilezzz;
             bool siteid_unsupported = false;
@@ -1796,13 +1796,13 @@ namespace LorviRen
                             }
                         }
                         int fr = 0;
-                        tl = 0;
+                        site_found = 0;
                         // A row for another site switches the global SiteID and PriceID. The
                         // switch stays in effect for every following row until another site id is
                         // given.
                         if (taldeto_b.SiteID == garrofen.SiteID)
                         {
-                            tl = 1;
+                            site_found = 1;
                         }
                         else
                         {
@@ -1812,14 +1812,14 @@ namespace LorviRen
                                 {
                                     garrofen.SiteID = taldeto_b.SiteID;
                                     garrofen.PriceID = garrofen.priceid_list[fr];
-                                    tl = 1;
+                                    site_found = 1;
                                     break;
                                 }
                             }
                         }
                         // An unknown site is not posted. A synthetic error reply is run through
                         // the normal parser so the answer line has the same shape as a real one.
-                        if (tl == 0)
+                        if (site_found == 0)
                         {
                             taldeto_bo.approved = "E";
                             taldeto_bo.declinereason = "SiteID not found";
@@ -1972,12 +1972,12 @@ namespace LorviRen
                         // one or an entry in the site list.
                         if (garrofen.VB6Left(clerk, 1) == "~")
                         {
-                            tl = 0;
+                            site_found = 0;
                             temptok = clerk.Replace("~", "");
                             clerk = "";
                             if (temptok == garrofen.SiteID)
                             {
-                                tl = 1;
+                                site_found = 1;
                             }
                             else if (temptok != "")
                             {
@@ -1987,7 +1987,7 @@ namespace LorviRen
                                     {
                                         garrofen.SiteID = temptok;
                                         garrofen.PriceID = garrofen.priceid_list[fr];
-                                        tl = 1;
+                                        site_found = 1;
                                         break;
                                     }
                                 }
@@ -1995,12 +1995,12 @@ namespace LorviRen
                         }
                         else
                         {
-                            tl = 1;
+                            site_found = 1;
                         }
                         // A row for an unknown site still produces an answer line in the chosen
                         // format, so answer lines stay aligned with request lines, and it is
                         // logged in the report's error section.
-                        if (tl == 0) // 1=site found, 0=site not in list
+                        if (site_found == 0) // 1=site found, 0=site not in list
                         {
                             if (autoscan == "0")
                             {
