@@ -1110,7 +1110,7 @@ namespace LorviRen
             {
                 if (root_node != null)
                 {
-                    string inxmlwrap = "<request>" + root_node.InnerXml.ToString() + "</request>";
+                    string inxmlwrap = "<request>" + root_node.InnerXml + "</request>";
                     records_processed++;
                     lblStatus.Text = "Processing " + records_processed.ToString() + " of " + XMLRecordsRead.ToString();
                     string response = PostSlimCDXMLData(usern, pass, inxmlwrap);
@@ -1118,8 +1118,8 @@ namespace LorviRen
                     try
                     {
                         XmlDocument doctemp2 = new XmlDocument();
-                        doctemp2.LoadXml("<request>" + root_node.InnerXml.ToString() + "</request>");
-                        string senttransref = doctemp2.SelectSingleNode("request/client_transref").InnerXml.ToString();
+                        doctemp2.LoadXml("<request>" + root_node.InnerXml + "</request>");
+                        string senttransref = doctemp2.SelectSingleNode("request/client_transref").InnerXml;
                         XmlNode origvoid = doctemp.SelectSingleNode("reply/invoiceno");
                         // When the reply's invoice number is empty or "00000", the client_transref
                         // sent in the request is substituted. If the request has no
@@ -1444,7 +1444,7 @@ namespace LorviRen
                         // The date and time are stamped as yyyy-MM-dd and HH:mm:ss with two-digit
                         // parts, for example 2024-03-07 and 09:05:02. They are used only by the L,
                         // S and SL formats.
-                        DateTime d = Convert.ToDateTime(DateTime.Now.ToString().ToString());
+                        DateTime d = Convert.ToDateTime(DateTime.Now.ToString());
                         string ye = d.Year.ToString();
                         string mo = d.Month.ToString();
                         string da = d.Day.ToString();
@@ -1679,7 +1679,7 @@ namespace LorviRen
                                         // already contain a point are left alone.
                                         if (cConfiguration.DecimalOption == "0")
                                         {
-                                            temptok = temp.ToString();
+                                            temptok = temp;
                                             if (temptok.IndexOf(".") == -1)
                                             {
                                                 if (temptok.Length <= 2)
@@ -1691,7 +1691,7 @@ namespace LorviRen
                                         }
                                         else
                                         {
-                                            temptok = temp.ToString();
+                                            temptok = temp;
                                             if (temptok.IndexOf(".") == -1)
                                             {
                                                 taldeto_b.amount = temptok + ".00";
@@ -1736,7 +1736,7 @@ namespace LorviRen
                                         {
                                             if (cConfiguration.DecimalOption == "0")
                                             {
-                                                temptok = temp.ToString();
+                                                temptok = temp;
                                                 if (temptok.IndexOf(".") == -1)
                                                 {
                                                     if (temptok.Length <= 2)
@@ -1748,7 +1748,7 @@ namespace LorviRen
                                             }
                                             else
                                             {
-                                                temptok = temp.ToString();
+                                                temptok = temp;
                                                 if (temptok.IndexOf(".") == -1)
                                                 {
                                                     taldeto_b.salestax = temptok + ".00";
@@ -1926,7 +1926,7 @@ namespace LorviRen
 
                         if (cConfiguration.DecimalOption == "0")
                         {
-                            temptok = amount.ToString();
+                            temptok = amount;
                             if (temptok.IndexOf(".") == -1)
                             {
                                 if (temptok.Length <= 2)
@@ -1938,7 +1938,7 @@ namespace LorviRen
                         }
                         else
                         {
-                            temptok = amount.ToString();
+                            temptok = amount;
                             if (temptok.IndexOf(".") == -1)
                             {
                                 amount = temptok + ".00";
