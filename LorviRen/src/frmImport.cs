@@ -783,12 +783,10 @@ namespace LorviRen
             postdata = postdata + "&SiteID=" + HttpUtility.UrlEncode(garrofen.SiteID);
             postdata += "&BatchNumber=";
 
-            string FileData = "";
             string url = cConfiguration.TaldeTo_Trans_URL + "/wswebservices/transact.asmx/CloseBatch";
             HttpPostReply reply = new HttpPostReply();
             reply = Utility.HttpPost(url, postdata, 60, Global.getProxy());
-            FileData = reply.recvdata;
-            return FileData;
+            return reply.recvdata;
         }
 
         /// <summary>
@@ -1171,8 +1169,7 @@ namespace LorviRen
             string pd = "";
             pd = "&UserName=" + HttpUtility.UrlEncode(sUsername) + "&password=" + HttpUtility.UrlEncode(sPassword) + "&XMLData=" + HttpUtility.UrlEncode(sXML);
             reply = Utility.HttpPost(url, pd, 60, Global.getProxy());
-            string FileData = reply.recvdata;
-            return FileData;
+            return reply.recvdata;
         }
 
         /// <summary>
