@@ -589,7 +589,7 @@ namespace LorviRen
 
             for (int i = 0; i < garrofen.siteid_list.Count; i++)
             {
-                if (garrofen.siteid_list[i].ToString().Equals(cConfiguration.TaldeTo_Current_Site_Id))
+                if (garrofen.siteid_list[i].Equals(cConfiguration.TaldeTo_Current_Site_Id))
                 {
                     garrofen.SiteID = garrofen.siteid_list[i];
                     garrofen.PriceID = garrofen.priceid_list[i];
